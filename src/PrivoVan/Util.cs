@@ -83,7 +83,7 @@ namespace PrivoVan
          return new DateTime(pDT.Year, pDT.Month, pDT.Day, pDT.Hour, pDT.Minute, pDT.Second,DateTimeKind.Unspecified);
       }
 
-      public static DateTime DTMinute(DateTime pDT)
+      public static DateTime DTMinute(this DateTime pDT)
       {
          return new DateTime(pDT.Year, pDT.Month, pDT.Day, pDT.Hour, pDT.Minute, 0, DateTimeKind.Unspecified);
       }

@@ -8,13 +8,7 @@ namespace Kalender1.Utilities {
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
-	using PrivoVan.WPF;
 	using Kalender1.Data;
-
-	/// <summary>
-	/// Returns true to accept the entered text, false to keep the dialog open.
-	/// </summary>
-	public delegate bool CheckActionEH(string pText);
 
 	/// <summary>
 	/// Interaktionslogik für StringInputDlg.xaml

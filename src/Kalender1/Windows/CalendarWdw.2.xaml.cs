@@ -27,7 +27,6 @@ using Kalender1.Utilities;
 using Kalender1.Entities;
 using Kalender1.Data;
 using Kalender1.Windows.ViewModel;
-using Kalender1.HelpWdws;
 
 namespace Kalender1.Windows
 {

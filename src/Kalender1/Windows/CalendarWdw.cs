@@ -1,4 +1,3 @@
-using CalendarStarter;
 using PrivoVan;
 using Kalender1.Constants;
 using Kalender1.Data;

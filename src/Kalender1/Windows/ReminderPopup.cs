@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using Kalender1.Handler.Reminding;
+using static Kalender1.Handler.Reminding;
 using Kalender1.Utilities;
 using Kalender1.Handler;
 using Kalender1.Dialogs;

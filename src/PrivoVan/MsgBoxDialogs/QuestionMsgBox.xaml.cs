@@ -4,7 +4,7 @@
  * the window to itself. A button click stores Yes or No in Result and closes the window, and
  * closing stores the window data under the construction key only when that key is non-null.
  */
-using Kalender1.Data.Global;
+using static Kalender1.Data.Global;
 using Kalender1.Utilities;
 
 namespace PrivoVan.MsgBoxDialogs
