@@ -26,6 +26,7 @@ namespace Kalender1.Windows
         CommandBindings.Add(new CommandBinding(ApplicationCommands.Find, HandleFindExecuted));
         ApplicationCommands.Close.InputGestures.Add(new KeyGesture(Key.F, ModifierKeys.Control));
         InitializeComponent();
+        flowDocReader.Document = FindResource("HelpK1_FlowDoc") as FlowDocument;
 
         Width = SystemParameters.PrimaryScreenWidth * WIDTH_PROZ / 100;
       }

@@ -46,6 +46,8 @@ namespace Kalender1.Windows
           new KeyGesture(Key.F, ModifierKeys.Control));
         //
         InitializeComponent();
+        //Hilfe-Dokument aus der eingebundenen Resource anzeigen
+        flowDocReader.Document = this.FindResource("HelpK1_FlowDoc") as FlowDocument;
 
         this.Height = SystemParameters.PrimaryScreenHeight * HEIGHT_PROZ / 100;
         this.Width = this.Height * RATIO;
