@@ -55,6 +55,7 @@ namespace Kalender1.Data
 
             if (CountryFileData.StateNames.Length == 0) {
                 ErrorText=TG.get("No states for country", _countryName); // No states for country ...{0}
+                return false;
             }
 
             _stateName = CountryFileData.StateNames[_stateIdx];

@@ -68,7 +68,8 @@ namespace Kalender1.Handler
     public static string GetCountryName( string pFilePath )
     {
       if( _filePath != pFilePath || !CountryFileParser.IsReady )
-        CountryFileParser.Prepare( pFilePath );
+        if( !CountryFileParser.Prepare( pFilePath ) )
+          return null;
 
       string countryName = null;
       bool idFound = false;
