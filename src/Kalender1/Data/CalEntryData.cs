@@ -214,7 +214,7 @@ namespace Kalender1.Data {
                         continue;
                 }
                 
-                if (Global.RunMode == Global.RunModeEn.Standard && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == -2) &&
+                if (Global.RunMode == Global.RunModeEn.Window && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == -2) &&
                        !string.IsNullOrEmpty(fi.GroupNameDisplayed) && !Global.CalUserStartSetup.SelGroupNames.Contains(fi.GroupNameDisplayed)) {
                     var gr = new Group(fi.PureName, Group.Kinds.UnKnown, true) {
                         PublGrFiInfo = fi,
@@ -254,9 +254,9 @@ namespace Kalender1.Data {
                                 continue;
                             }
 
-                            var message = TG.Get("Msg_ThisFileNotDownloaded") + "\n --- " + fi.Url + " ---\n\n" + Util.ErrorText;
+                            var message = TG.get("Msg_ThisFileNotDownloaded") + "\n --- " + fi.Url + " ---\n\n" + Util.ErrorText;
                             var ignore = MsgBoxes.WarningWithCheck(message,
-                                                                   TG.Get("Msg_ErrorDownloadingFile"), TG.Get("Msg_DoDeaktivateFile"));
+                                                                   TG.get("Msg_ErrorDownloadingFile"), TG.get("Msg_DoDeaktivateFile"));
                             if (ignore)
                                 fi.Status = PublicGroupFileInfo.StatusE.Deaktiviert;
                             else
@@ -381,7 +381,7 @@ namespace Kalender1.Data {
 
         public bool CreateAndWriteExampleCalFileDe() {
             var sb = new StringBuilder();
-            var bd = TG.Get("Gen_GroupSignBirthday");
+            var bd = TG.get("Gen_GroupSignBirthday");
 
             foreach (var l in HeaderText.Lines) sb.AppendLine(l);
 
@@ -435,7 +435,7 @@ namespace Kalender1.Data {
 
         public bool CreateAndWriteExampleCalFileEn() {
             var sb = new StringBuilder();
-            var bd = TG.Get("Gen_GroupSignBirthday");
+            var bd = TG.get("Gen_GroupSignBirthday");
 
             foreach (var l in HeaderText.Lines) sb.AppendLine(l);
 

@@ -29,7 +29,7 @@ namespace Kalender1.Dialogs
 
         public Visibility GroupBtnVisibility
         {
-            get { return (_searchRange == Searcher.SearchRange.AllGroups) ? Visibility.Visible : Visibility.Collapsed; }
+            get { return (_searchRange == Searcher.SearchRange.All) ? Visibility.Visible : Visibility.Collapsed; }
         }
 
         private static RoutedUICommand _searchGroupsCmd;

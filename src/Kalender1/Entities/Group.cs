@@ -230,7 +230,7 @@ namespace Kalender1.Entities {
                 // mark next event 
                 bool nextIsMarked = false;
                 DateTime today = DateTime.Now;
-                if (pSortBy == SortBy.Date && pSortDir == SortDir.NoDir && pDisplayYear == today.Year) {
+                if (pSortBy == SortBy.Datum && pSortDir == SortDir.Up && pDisplayYear == today.Year) {
                     foreach (DisplayEntry de in dispEntries) {
                         DisplayEntry deWork = de;
                         if (!nextIsMarked) {

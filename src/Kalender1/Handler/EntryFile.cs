@@ -385,7 +385,7 @@ namespace Kalender1.Handler
 
                         grp.SortTermine();
 
-                        string Second = (grp.Kind == Group.Kinds.Termine) ? grp.GroupSign + ":" : "";
+                        string Second = (grp.Kind == Group.Kinds.Birthday) ? grp.GroupSign + ":" : "";
 
                         sw.WriteLine(MRG + "--------------------- " +
                                      Second + " " + grp.NamePure +

@@ -2,7 +2,6 @@
  * Holds the most recently copied entries for the whole program through static members, together
  * with the start date of the area they came from.
  */
-using Kalender1.Controller;
 using System;
 using System.Collections.Generic;
 using Kalender1.Entities;

@@ -81,7 +81,7 @@ namespace Kalender1.Handler
             catch (Exception lEx)
             {
                 lSucceeded = false;
-                ErrorText = TG.Get("Reminding_Err_RegistrationTaskScheduler") + "\n------------------------------------\n" + lEx.Message + ")";
+                ErrorText = TG.get("Reminding_Err_RegistrationTaskScheduler") + "\n------------------------------------\n" + lEx.Message + ")";
             }
 
             return lSucceeded;

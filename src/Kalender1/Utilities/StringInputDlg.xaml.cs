@@ -8,7 +8,6 @@ namespace Kalender1.Utilities {
     using System.ComponentModel;
     using System.Windows;
     using System.Windows.Controls;
-	using PrivoVan.WPF;
 	using Kalender1.Data;
 
 	/// <summary>

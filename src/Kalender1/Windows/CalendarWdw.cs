@@ -132,7 +132,7 @@ namespace Kalender1.Windows
       if (!this._dlgSearchStart.SearchForGroup)
       {
         this._calEntryData.LateLoadAllGroups();
-        List<Entry> entries = new Searcher(this._dlgSearchStart.SearchText, this._dlgSearchStart.OptionCaseSensitive, this._dlgSearchStart.OptionCommentsToo, (List<Group>) null).Search();
+        List<Entry> entries = new Searcher(this._dlgSearchStart.SearchText, this._dlgSearchStart.OptionCaseSensitive, this._dlgSearchStart.OptionCommentsToo, (List<Entry>) null).Search();
         if (entries != null && entries.Count > 0)
         {
           if (entries.Count == 1)

@@ -259,13 +259,13 @@ namespace Kalender1.Windows.ViewModel
             else if(pE.HasTime)
                 {
                 while(insertIdx!=cnt && !_entries[insertIdx].IsBeginOfPeriod && !_entries[insertIdx].IsEndOfPeriod
-                      && _entries[insertIdx].Group.Kind!=Group.Kinds.Period && !(_entries[insertIdx].Date>pE.Date))
+                      && _entries[insertIdx].Group.Kind!=Group.Kinds.Birthday && !(_entries[insertIdx].Date>pE.Date))
                     insertIdx++;
                 }
             else
                 {
                 while(insertIdx!=cnt && !_entries[insertIdx].IsBeginOfPeriod && !_entries[insertIdx].IsEndOfPeriod
-                      && _entries[insertIdx].Group.Kind!=Group.Kinds.Period && !_entries[insertIdx].HasTime)
+                      && _entries[insertIdx].Group.Kind!=Group.Kinds.Birthday && !_entries[insertIdx].HasTime)
                     insertIdx++;
                 }
             _entries.Insert(insertIdx,pE);
