@@ -203,7 +203,7 @@ namespace Kalender1 {
 
         static DateTime ReadLastK1StartDate() {
 
-            DateTime defDate = DateTime.Now.Date;
+            DateTime defDate = DateTime.MinValue;
             DateTime lastDate = defDate;
 
             string path = Path.Combine(Data.Global.ApplDir, LastLastK1StartDateFn);

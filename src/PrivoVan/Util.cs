@@ -484,6 +484,7 @@ namespace PrivoVan
             string msg = ex.Message.ToLower();
             if (ProxyProb(msg))
             {
+               result = InternetResult.ProxyAuthentificatonRsequired;
                if (!_proxyOneTimeOpened)
                {
                   ProxyDlg dlg = new ProxyDlg(_proxyServer, _proxyPortNr);

@@ -505,7 +505,7 @@ namespace Kalender1.Data {
             if (pos < 0) pos = name.Length;
             name = name.Substring(0, pos);
 
-            var gr = new Group(name, pPublGr.Kind);
+            var gr = new Group(pPublGr.Kind == Group.Kinds.Birthday ? pPublGr.GroupSign + ":" + name : name, pPublGr.Kind);
             foreach (var e in pPublGr.Entries) {
                 gr.AddEntry(e);
             }

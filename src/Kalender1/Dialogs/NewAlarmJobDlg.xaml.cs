@@ -73,7 +73,7 @@ namespace Kalender1.Dialogs
         TimeSpan tspLeft = _entry.Date - dtNow;
         if (tspLeft.TotalSeconds > 0)     // der Termin liegt in der Zukunft
         {
-          tspLeft = new TimeSpan(tspLeft.Hours, tspLeft.Minutes, 0);
+          tspLeft = new TimeSpan(tspLeft.Days, tspLeft.Hours, tspLeft.Minutes, 0);
           if (tspLeft < tsp) tsp = tspLeft;
           tbxRemindBefore.Text = tsp.ToString("g");
           rbnRemindBefore.IsChecked = true;

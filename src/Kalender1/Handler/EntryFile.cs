@@ -126,13 +126,13 @@ namespace Kalender1.Handler
                 line1 = _lines[ix1].Trim();
                 if (line1.StartsWith("#Link.click-tt"))
                 {
-                    htmlPageLines = Util.ParseHtmlClickTTtoEntryfile(Util.RightSide(line1));
+                    htmlPageLines = Util.ParseHtmlClickTTtoEntryfile(Util.RightSide(line1)) ?? new string[0];
                     break;
                 }
 
                 if (line1.StartsWith("#Link.mytischtennis"))
                 {
-                    htmlPageLines = Util.ParseHtmlMyTischtennisToEntryfile(Util.RightSide(line1));
+                    htmlPageLines = Util.ParseHtmlMyTischtennisToEntryfile(Util.RightSide(line1)) ?? new string[0];
                     break;
                 }
             }

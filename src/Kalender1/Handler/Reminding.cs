@@ -318,7 +318,7 @@ namespace Kalender1.Handler
                         {
                             if ((_today - date).TotalDays > DaysPastMax)
                             {
-                                date = _today;
+                                date = _today - TimeSpan.FromDays(DaysPastMax);
                             }
                         }
                     }

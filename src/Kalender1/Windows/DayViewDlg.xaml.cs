@@ -703,7 +703,7 @@ namespace Kalender1.Windows
 
       private void lvwEntriesOfDay_SelectionChanged(object sender, SelectionChangedEventArgs e)
       {
-         if(e.AddedItems.Count > 0) _selEntries.Clear();
+         foreach (Entry ent in e.RemovedItems) _selEntries.Remove(ent);
          foreach (Entry ent in e.AddedItems)
             if (!_selEntries.Contains(ent))
                _selEntries.Add(ent);

@@ -65,7 +65,7 @@ namespace Kalender1.Windows
                     string url = (string)lbi.Tag;
                     if (string.IsNullOrEmpty(url))
                         lbi.IsEnabled = false;
-                    if (!alreadyLoadedPaths.Contains(Consts.ApplTerminRootUrl + Util.ReplaceUmlaute(url)))
+                    if (!alreadyLoadedPaths.Contains(Consts.ApplTerminRootUrl + Util.ReplaceUmlaute(url) + (Path.HasExtension(url) ? "" : ".txt")))
                     {
                         lbi.FontWeight = FontWeights.Bold;
                         lbi.Foreground = Brushes.Black;
