@@ -13,9 +13,9 @@ namespace Microsoft.Office.Interop.Outlook
     {
         Application Application { get; }
 
-        NameSpace GetNamespace(string Type);
+        NameSpace GetNamespace(string pType);
 
-        object CreateItem(OlItemType ItemType);
+        object CreateItem(OlItemType pItemType);
 
         void Quit();
     }
