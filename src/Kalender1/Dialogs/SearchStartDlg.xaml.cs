@@ -17,7 +17,7 @@ namespace Kalender1.Dialogs
             get
             {
                 return _searchRange == Searcher.SearchRange.Group ?
-                           TG.Get("SeaStaDlg_TitelOneGroup") : TG.Get("SeaStaDlg_TitelAllGroups");
+                           TG.get("SeaStaDlg_TitelOneGroup") : TG.get("SeaStaDlg_TitelAllGroups");
             }
         }
 
@@ -37,7 +37,7 @@ namespace Kalender1.Dialogs
 
         public SearchStartDlg(Searcher.SearchRange pSearchRAnge)
         {
-            _searchGroupsCmd = new RoutedUICommand(TG.Get("Gen_Group"), "SearchGroup", typeof(SearchStartDlg));
+            _searchGroupsCmd = new RoutedUICommand(TG.get("Gen_Group"), "SearchGroup", typeof(SearchStartDlg));
             _searchGroupsCmd.InputGestures.Add(new KeyGesture(Key.Enter, ModifierKeys.Control));
             this.CommandBindings.Add(new CommandBinding(_searchGroupsCmd, HandleSearchGroupsCmd));
 

@@ -11,11 +11,6 @@ namespace Kalender1.Utilities {
 	using Kalender1.Data;
 
 	/// <summary>
-	/// Returns true to accept the entered text, false to keep the dialog open.
-	/// </summary>
-	public delegate bool CheckActionEH(string pText);
-
-	/// <summary>
 	/// Interaktionslogik für StringInputDlg.xaml
 	/// </summary>
 
