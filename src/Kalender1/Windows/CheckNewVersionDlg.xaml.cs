@@ -28,6 +28,8 @@ namespace Kalender1.Windows
             InitializeComponent();
             RunningVersionText = pRunningVersion.ToString();
             CurrentVersionText = pCurrentVersion.ToString();
+            hlWebsite.NavigateUri = new Uri(Consts.ApplUrl);
+            btnLoad.ToolTip = HelpTexts.DownloadBtnTTT;
             DownloadStarted = false;
             this.DataContext = this;
         }
