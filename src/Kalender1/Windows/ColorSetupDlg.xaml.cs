@@ -27,6 +27,7 @@ namespace Kalender1.Windows
     public ColorSetupDlg(ColorSetup pColorSetup)
     {
       InitializeComponent();
+      btnCancel.ToolTip = Kalender1.Constants.HelpTexts.ColorSetupCancelTTT;
 
       _csOrig = pColorSetup.Clone();
       _csWork = pColorSetup.Clone();

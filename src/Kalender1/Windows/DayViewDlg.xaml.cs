@@ -199,7 +199,7 @@ namespace Kalender1.Windows
 
       #region Diverse helper properties...
 
-      public static Visibility TextmarkerColor1Visib
+      public Visibility TextmarkerColor1Visib
       {
          get
          {
@@ -208,7 +208,7 @@ namespace Kalender1.Windows
          }
       }
 
-      public static Visibility TextmarkerColor2Visib
+      public Visibility TextmarkerColor2Visib
       {
          get
          {
@@ -217,7 +217,7 @@ namespace Kalender1.Windows
          }
       }
 
-      public static Visibility TextmarkerColor3Visib
+      public Visibility TextmarkerColor3Visib
       {
          get
          {
@@ -226,7 +226,7 @@ namespace Kalender1.Windows
          }
       }
 
-      public static Visibility TextmarkerColor4Visib
+      public Visibility TextmarkerColor4Visib
       {
          get
          {
@@ -235,7 +235,7 @@ namespace Kalender1.Windows
          }
       }
 
-      public static Visibility TextmarkerColor5Visib
+      public Visibility TextmarkerColor5Visib
       {
          get
          {

@@ -30,6 +30,12 @@ namespace Kalender1.Windows
 		public LoadFromOutlookCalendarDlg(BasicSetup pBasicSetup, Group pGroup)
 			{
 			InitializeComponent();
+			tbxAimGroupName.ToolTip = HelpTexts.OutlookDestGroupNameTTT;
+			tbxCaegories.ToolTip = HelpTexts.OutlookCategoriesTTT;
+			cbxPrivatesOnly.ToolTip = HelpTexts.OutlookPrivatesOnlyTTT;
+			cbxNoPrivates.ToolTip = HelpTexts.OutlookNoPrivatesTTT;
+			cbxBirthdaysOnly.ToolTip = HelpTexts.OutlookBirthdaysOnlyTTT;
+			cbxNoBirthdays.ToolTip = HelpTexts.OutlookNoBirthdaysTTT;
 			_setupOrig = pBasicSetup;
 			_groupCalledFrom = pGroup;
 			_setupWork = _setupOrig.Clone();
