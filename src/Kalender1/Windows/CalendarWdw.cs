@@ -22,7 +22,7 @@ using System.Xml.Serialization;
 
 namespace Kalender1.Windows
 {
-  public partial class CalendarWdw : Window, INotifyPropertyChanged, IComponentConnector, IStyleConnector
+  public partial class CalendarWdw : Window, INotifyPropertyChanged
   {
     private void NewGroupExecuted(Group pGroup, Group.Kinds pGroupKind)
     {
