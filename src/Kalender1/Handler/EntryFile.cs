@@ -102,6 +102,7 @@ namespace Kalender1.Handler
                     throw new Exception("Die Gruppendatei \n  --- " + Path + "--- \n ist nicht vorhanden !");
                 }
                 _lines = File.ReadAllLines(Path, enc);
+                _lastWriteTime = File.GetLastWriteTime(Path);
             }
             catch (Exception ex)
             {
@@ -425,6 +426,7 @@ namespace Kalender1.Handler
                 }
 
                 ret = true;
+                _lastWriteTime = File.GetLastWriteTime(Path);
             }
             catch (Exception ex)
             {

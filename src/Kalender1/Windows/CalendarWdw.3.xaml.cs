@@ -111,6 +111,7 @@ namespace Kalender1.Windows
       PropChanged("TextmarkerColor2Visib");
       PropChanged("TextmarkerColor3Visib");
       PropChanged("TextmarkerColor4Visib");
+      PropChanged("TextmarkerColor5Visib");
       HandleUseTextmarkerExecuted(null, null);
     }
     #endregion HandleSetTextmarkerColors: set color for editing, NOT apply to day (needs "use")
@@ -469,7 +470,7 @@ namespace Kalender1.Windows
           var hx = CreateCurrentUserSetup();
           // add next to the current view
           var views = Global.ViewSetups;
-          var index = views.Names.IndexOf(tagName);
+          var index = Math.Max(0, views.Names.IndexOf(tagName));  // Standard-Ansicht (Tag null): vor die gespeicherten
           Global.ViewSetups.AddAtPos(index, newViewName, hx, PrintCalendarDlg.PrintUserSettings != null ? 
             PrintCalendarDlg.PrintUserSettings : PrintUserSettings.LoadFromXML());
           CreateCalendarWdw(null, null); // re-read all from the start
