@@ -5,15 +5,17 @@ using Kalender1.Handler;
 namespace Kalender1.Windows
 {
     /// <summary>
-    /// Interaktionslogik für WelcomeK1FreeWdw.xaml
+    /// Interaktionslogik für WelcomeK1Wdw.xaml
     /// </summary>
-    public partial class WelcomeK1FreeWdw : Window
+    public partial class WelcomeK1Wdw : Window
     {
-        public WelcomeK1FreeWdw()
+        public WelcomeK1Wdw(bool pCopiedFromFree)
         {
             InitializeComponent();
             var lTbl = this.FindResource("WelcomeDlg_TblNewUser") as TextBlock;
             scpMain.Children.Insert(1, lTbl);
+            // Daten aus Kalender1 Free übernommen: dem Benutzer sagen
+            if (pCopiedFromFree) tblCopiedFromFree.Visibility = Visibility.Visible;
         }
 
         private void btnOk_Click(object sender, RoutedEventArgs e)
