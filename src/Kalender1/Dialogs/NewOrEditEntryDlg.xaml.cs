@@ -83,7 +83,7 @@ namespace Kalender1.Dialogs
             if (pEntry.ToDate != DateTime.MinValue)
             {
                 text += " - " + pEntry.ToDate.ToShortDateString();
-                if (pEntry.ToDate.TimeOfDay != TimeSpan.Zero) text += " " + pEntry.ToDate.ToShortTimeString();
+                if (pEntry.ToDate.Second == 1) text += " " + pEntry.ToDate.ToShortTimeString();
             }
             return text;
         }
@@ -105,6 +105,11 @@ namespace Kalender1.Dialogs
 
             // Eine Zeile der Kalenderdatei bilden und vom Parser lesen lassen
             string dateTime = tbxDateTime.Text.Trim();
+            // Hälfte eines Zeitraums: mit dem Datum des Partners als Zeitraum lesen (Ende nicht vor Anfang)
+            bool periodPart = !_isNew && IsPeriodPart(_origEntry) && dateTime != string.Empty;
+            if (periodPart)
+                dateTime = _origEntry.IsBeginOfPeriod ? dateTime + " - " + GetDateTimeText(_origEntry.PartnerEntry)
+                                                      : GetDateTimeText(_origEntry.PartnerEntry) + " - " + dateTime;
             string line = group.Kind == Group.Kinds.Birthday ? name + " " + dateTime : dateTime + " " + name;
             string comment = tbxComment.Text.Trim().Replace("\r\n", EntryFileLineParser.NewLineTag).Replace("\n", EntryFileLineParser.NewLineTag);
             if (comment != string.Empty) line += " " + EntryFileLineParser.CommentTag + comment;
@@ -117,6 +122,8 @@ namespace Kalender1.Dialogs
                 return;
             }
 
+            if (periodPart && entry.ToDate != DateTime.MinValue)
+                entry = _origEntry.IsBeginOfPeriod ? entry.FromEntry() : entry.ToEntry();
             if (!_isNew)
             {
                 entry.AlarmLevel = _origEntry.AlarmLevel;
