@@ -67,6 +67,7 @@ namespace Kalender1.Dialogs
             btnDelete.Visibility = (pIsNew || pReadOnly) ? Visibility.Collapsed : Visibility.Visible;
             btnCancel.Visibility = pReadOnly ? Visibility.Collapsed : Visibility.Visible;
 
+            tbxName.CaretIndex = tbxName.Text.Length;
             (pIsNew ? tbxName : tbxDateTime).Focus();
         }
 
