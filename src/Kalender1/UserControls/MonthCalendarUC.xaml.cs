@@ -1,7 +1,9 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using Kalender1.Constants;
@@ -86,6 +88,23 @@ namespace Kalender1.UserControls
             if (dir == Direction.None) return;
             e.Handled = true;
             CursorHorVertMove(MonthIdx, row, dir);
+        }
+
+        // Die Texte der Zeile (DayTbls) werden kopiert, nicht selbst eingehängt: so kann dieselbe Zeile auch in der Druckansicht stehen
+        private void tblEntries_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            TextBlock tbl = (TextBlock)sender;
+            CalRowVM row = e.NewValue as CalRowVM;
+            if (row == null) return;
+            NotifyCollectionChangedEventHandler fill = (s, a) =>
+            {
+                tbl.Inlines.Clear();
+                foreach (TextBlock dayTbl in row.DayTbls)
+                    foreach (Run run in dayTbl.Inlines)
+                        tbl.Inlines.Add(new Run(run.Text) { Foreground = run.Foreground, Background = run.Background, FontWeight = run.FontWeight, FontStyle = run.FontStyle });
+            };
+            row.DayTbls.CollectionChanged += fill;
+            fill(null, null);
         }
 
         private void lbiDay_MouseEnter(object sender, MouseEventArgs e)

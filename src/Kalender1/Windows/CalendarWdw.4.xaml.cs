@@ -145,7 +145,12 @@ namespace Kalender1.Windows
             while (stpViews.Children.Count > ViewSetups.CntOfStandardViews)
                 stpViews.Children.RemoveAt(ViewSetups.CntOfStandardViews);
             foreach (string name in Global.ViewSetups.Names)
-                stpViews.Children.Add(new RadioButton { Content = name, Tag = name, ContextMenu = (ContextMenu)FindResource("ctmView") });
+            {
+                RadioButton rbn = new RadioButton { Content = name, Tag = name, ContextMenu = (ContextMenu)FindResource("ctmView") };
+                foreach (MenuItem mi in rbn.ContextMenu.Items.OfType<MenuItem>())
+                    mi.CommandTarget = rbn;   // auch bei geschlossenem Menü (CanExecute) ist e.Source der RadioButton
+                stpViews.Children.Add(rbn);
+            }
         }
 
         public void CreateGroupSelectorsUCs()
