@@ -87,6 +87,7 @@ namespace Kalender1.UserControls
 
         private void GroupColors_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            if (GroupFgColorSelectInform == null) return;   // nicht im Kalender (z.B. Druckansicht)
             var dlg = new GroupColorSelectDlg(PointToScreen(new Point(0, 0)), Group.IsBold, Group.ShowCollision, this);
             dlg.Owner = Window.GetWindow(this);
             dlg.Show();

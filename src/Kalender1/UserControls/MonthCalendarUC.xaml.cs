@@ -77,6 +77,12 @@ namespace Kalender1.UserControls
         // Pfeiltasten über den Monatsrand hinaus: zum Nachbarmonat
         private void lbxDays_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            if (e.Key == Key.PageUp || e.Key == Key.PageDown || e.Key == Key.Home)
+            {   // Blättern und Startzeitraum sind Kommandos des Fensters: an der ListBox vorbei weiterleiten
+                e.Handled = true;
+                RaiseEvent(new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, e.Key) { RoutedEvent = Keyboard.KeyDownEvent });
+                return;
+            }
             var row = lbxDays.SelectedItem as CalRowVM;
             _arrowKeyPressed = e.Key == Key.Up || e.Key == Key.Down;
             if (row == null || CursorHorVertMove == null) return;
