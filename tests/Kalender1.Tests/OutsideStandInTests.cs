@@ -6,7 +6,6 @@ using Xunit;
 using Kalender1.Data;
 using Kalender1.Entities;
 using Kalender1.Handler;
-using Outlook = Microsoft.Office.Interop.Outlook;
 
 namespace Kalender1.Tests
 {
@@ -36,8 +35,9 @@ namespace Kalender1.Tests
             var items = PrivoVan.Util.GetOutlookCalendarEntries(DateTime.Today.AddDays(-31), DateTime.Today.AddDays(365),
                                                                 true, false, null, true, false, false, false, null);
             Assert.Equal(new[] { "Geburtstag von Anna", "Geburtstag von Bert" }, items.Select(i => i.Subject).OrderBy(s => s));
-            Outlook.RecurrencePattern rp = items.Single(i => i.Subject.EndsWith("Anna")).GetRecurrencePattern();
-            Assert.Equal(Outlook.OlRecurrenceType.olRecursYearly, rp.RecurrenceType);
+            // RecurrencePattern ist ein eingebetteter Interop-Typ des Programms: dynamisch lesen
+            dynamic rp = ((dynamic)items.Single(i => i.Subject.EndsWith("Anna"))).GetRecurrencePattern();
+            Assert.Equal("olRecursYearly", rp.RecurrenceType.ToString());
             Assert.Equal(new DateTime(1980, 5, 17), rp.PatternStartDate);
         }
 

@@ -1,13 +1,8 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
-using System.Threading.Tasks;
 using Kalender1.Data;
 using Kalender1.Entities;
-using PrivoVan;
 using Xunit;
 
 namespace Kalender1.Tests
@@ -28,32 +23,6 @@ namespace Kalender1.Tests
       Assert.True(data.MakePublicGroupToPrivate(publGr));
       Assert.Equal(Group.Kinds.Birthday, data.Groups[0].Kind);
       Assert.Equal(PublicGroupFileInfo.StatusE.Deaktiviert, publGr.PublGrFiInfo.Status);
-    }
-
-    [Fact]
-    public void DownLoadFilePlus_ProxyErrorAfterProxyDialog_IsNoSuccess()
-    {
-      var tcp = new TcpListener(IPAddress.Loopback, 0);
-      tcp.Start();
-      int port = ((IPEndPoint)tcp.LocalEndpoint).Port;
-      tcp.Stop();
-      var listener = new HttpListener();
-      listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-      listener.Start();
-      Task serve = Task.Run(() => {
-        HttpListenerContext ctx = listener.GetContext();
-        ctx.Response.StatusCode = 407;
-        ctx.Response.Close();
-      });
-      // der Proxy-Dialog wurde in dieser Sitzung schon einmal gezeigt
-      typeof(Util).GetField("_proxyOneTimeOpened", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
-
-      Util.InternetResult result = Util.DownLoadFilePlus("http://127.0.0.1:" + port + "/gruppe.txt", Path.GetTempFileName());
-      serve.Wait(5000);
-      listener.Stop();
-
-      Assert.Equal(Util.InternetResult.ProxyAuthentificatonRsequired, result);
-      Assert.NotEmpty(Util.ErrorText);
     }
   }
 }

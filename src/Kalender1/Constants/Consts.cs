@@ -61,23 +61,33 @@ namespace Kalender1.Constants
         public static readonly TimeSpan SynodischerHalfMonatTS = TimeSpan.FromDays(29.530588853 / 2);
 
         // ---------------------------------------------------------- Gruppenfarben (fest)
-        public static readonly SolidColorBrush[] GroupFgColors = CreateScbs(
+        public static BrushList GroupFgColors { get; } = new BrushList(CreateScbs(
             Colors.Black, Colors.DarkBlue, Colors.DarkGreen, Colors.DarkRed, Colors.Purple, Colors.Blue,
-            Colors.Green, Colors.Red, Colors.SaddleBrown, Colors.DarkOrange, Colors.Teal, Colors.DeepPink);
+            Colors.Green, Colors.Red, Colors.SaddleBrown, Colors.DarkOrange, Colors.Teal, Colors.DeepPink));
 
-        public static readonly Color[] GroupBgColors = {
+        private static readonly Color[] _groupBgColors = {
             Color.FromRgb(220, 230, 242), Colors.LightYellow, Color.FromRgb(214, 240, 214), Color.FromRgb(255, 228, 196),
             Colors.LightCyan, Color.FromRgb(236, 220, 245), Colors.MistyRose, Color.FromRgb(225, 225, 225) };
 
-        public static readonly SolidColorBrush[] GroupBgScbs = CreateScbs(GroupBgColors);
+        public static BrushList GroupBgScbs { get; } = new BrushList(CreateScbs(_groupBgColors));
+        public static BrushList GroupBgColors { get { return GroupBgScbs; } }
 
         // überlappende Zeiträume: kräftiger
-        public static readonly Brush[] GroupBgOverlapScbs = Array.ConvertAll(GroupBgColors,
+        public static readonly Brush[] GroupBgOverlapScbs = Array.ConvertAll(_groupBgColors,
             c => (Brush)new SolidColorBrush(Color.FromRgb((byte)(c.R * 0.85), (byte)(c.G * 0.85), (byte)(c.B * 0.85))));
 
         // Index = (int)TM, 0 = Normal (keine Markierung)
-        public static readonly SolidColorBrush[] TextmarkerColors = CreateScbs(
-            Colors.Transparent, Colors.Yellow, Colors.LightGreen, Colors.Orange, Colors.LightSkyBlue, Colors.LightGray);
+        public static BrushList TextmarkerColors { get; } = new BrushList(CreateScbs(
+            Colors.Transparent, Colors.Yellow, Colors.LightGreen, Colors.Orange, Colors.LightSkyBlue, Colors.LightGray));
+
+        // Pinsel mit Length und Index wie ein Array; wer nur Length liest (Parser, Start), braucht kein WPF
+        public class BrushList
+        {
+            private readonly SolidColorBrush[] _scbs;
+            public BrushList(SolidColorBrush[] pScbs) { _scbs = pScbs; Length = pScbs.Length; }
+            public int Length { get; }
+            public SolidColorBrush this[int pIdx] { get { return _scbs[pIdx]; } }
+        }
 
         // ---------------------------------------------------------- Feste Pinsel
         public static readonly SolidColorBrush NormalForegroundColor = new SolidColorBrush(Colors.Black);

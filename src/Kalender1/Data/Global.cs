@@ -46,7 +46,7 @@ namespace Kalender1.Data
     public static CalendarOptions CalendarOptions = null;
     public static BasicSetup BasicSetup = null;
     public static ColorSetup ColorSetup = null;
-    public static CalUserSetup CalUserStartSetup = null;
+    public static CalUserSetup CalUserStartSetup;
 
     public static PublicGroupFileInfos PublicGroupFileInfos = null;
 
