@@ -237,6 +237,7 @@ namespace Kalender1.Windows
         var result = entryFile.Write(treatGroup);  // save
 
         Global.PublicGroupFileInfos.Add(new PublicGroupFileInfo(publGrDlg.SelectedPath));
+        Global.PublicGroupFileInfos.SaveToXMLFile();
 
         if (publGrDlg.DeletePrivateGroup)
         { _calEntryData.DeleteGroup(index);   
@@ -383,6 +384,7 @@ namespace Kalender1.Windows
       else // public
       { grp.PublGrFiInfo.ClearMarkedEntries();
         grp.PublGrFiInfo.TextmarkerValue = pTextMarkerValue;
+        Global.PublicGroupFileInfos.SaveToXMLFile();
       }
 
       pGroupSelUC.PropChanged("GroupTextmarkerColor");
