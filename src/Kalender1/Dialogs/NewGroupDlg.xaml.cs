@@ -38,7 +38,7 @@ namespace Kalender1.Dialogs
                 return;
             }
             Group group = new Group(name, Group.Kinds.Termin);
-            group.Kind = rbnBirthday.IsChecked == true ? Group.Kinds.Birthday : Group.Kinds.Termin;
+            if (rbnBirthday.IsChecked == true) group.Kind = Group.Kinds.Birthday;   // sonst gibt "G: " vor dem Namen die Art
             if (_calEntryData.Groups.Any(g => g.NameWithPrefix == group.NameWithPrefix))
             {
                 MsgBoxes.Warning(TG.get("Msg_WrnGroupAlreadyExists", group.NameWithPrefix), TG.get("Gen_Hint"));

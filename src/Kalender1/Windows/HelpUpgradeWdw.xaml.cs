@@ -24,7 +24,7 @@ namespace Kalender1.Windows
       else
       {
         CommandBindings.Add(new CommandBinding(ApplicationCommands.Find, HandleFindExecuted));
-        ApplicationCommands.Close.InputGestures.Add(new KeyGesture(Key.F, ModifierKeys.Control));
+        ApplicationCommands.Find.InputGestures.Add(new KeyGesture(Key.F, ModifierKeys.Control));
         InitializeComponent();
         flowDocReader.Document = FindResource("HelpK1_FlowDoc") as FlowDocument;
 

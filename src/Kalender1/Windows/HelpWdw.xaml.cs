@@ -42,7 +42,7 @@ namespace Kalender1.Windows
         this.CommandBindings.Add(new CommandBinding(
           ApplicationCommands.Find,
           new ExecutedRoutedEventHandler(HandleFindExecuted)));
-        ApplicationCommands.Close.InputGestures.Add(
+        ApplicationCommands.Find.InputGestures.Add(
           new KeyGesture(Key.F, ModifierKeys.Control));
         //
         InitializeComponent();
