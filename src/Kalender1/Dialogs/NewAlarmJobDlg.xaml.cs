@@ -133,6 +133,7 @@ namespace Kalender1.Dialogs
       tbxRemindAt.Text = DateTimeString(dt);                                  // "Um"
       tbxRemindIn.Text = Global.BasicSetup.RemindIn.ToString("T");            // "In"
       SetRbns();
+      _alarmJob = null;                                                       // erst "Speichern" liefert einen Auftrag
       tbxText.Focus();
       tbxText.SelectAll();
     }
@@ -218,7 +219,7 @@ namespace Kalender1.Dialogs
         Global.BasicSetup.ShorttermReminderText = tbxText.Text;
         Global.BasicSetup.RingTone = _alarmJob.RingTone;
         Global.BasicSetup.RemindAt = _alarmJob.RemindDT.TimeOfDay;
-        Global.BasicSetup.RemindIn = ParseTimeSpan(tbxRemindIn.Text);
+        if (ParseTimeSpan(tbxRemindIn.Text) != TimeSpan.MinValue) Global.BasicSetup.RemindIn = ParseTimeSpan(tbxRemindIn.Text);
         Global.BasicSetup.TimeChooseMode = _timeChooseMode;
         bool bSaveOk = Global.BasicSetup.SaveToXML();
         if (!bSaveOk)

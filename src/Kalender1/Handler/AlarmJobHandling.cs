@@ -55,11 +55,11 @@ namespace Kalender1.Handler
                 string title;
                 if (currentAlarmJob.EntryId.DateNTime > DateTime.MinValue) //Erinnerung für Einträge
                 {
-                    title = Utilities.TG.get("AlarmClock_MissedRemTitel");
+                    title = Utilities.TG.get("Cmd_NewShortTermEntryReminder");
                 }
                 else //Kurzzeit-Erinnerung
                 {
-                    title = Utilities.TG.get("AlarmClock_MissedRemTitel");
+                    title = Utilities.TG.get("AlarmClock_Item");
                 }
                 
                 AlarmClockPopup currAlarmWin = new AlarmClockPopup(currentAlarmJob.Text, title, currentAlarmJob.RingTone, currentAlarmJob);
