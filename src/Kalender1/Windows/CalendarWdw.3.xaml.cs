@@ -126,7 +126,7 @@ namespace Kalender1.Windows
         {
           if (entry.Group.IsWritable)
           {
-            searchMark = entry.Group.TextmarkerValue == Consts.TM.NotSet ? Consts.TM.Normal : Consts.TM.NotSet;
+            searchMark = entry.Group.TextmarkerValue == Consts.TM.NotSet ? Consts.TM.Normal : Consts.TM.ExplDeleted;
             entry.TextmarkerValue = searchMark;
             if (entry.PartnerEntry != null)
               entry.PartnerEntry.TextmarkerValue = searchMark;

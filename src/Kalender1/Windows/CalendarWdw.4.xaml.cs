@@ -50,6 +50,8 @@ namespace Kalender1.Windows
         public void CreateCalendarWdw(List<Group> pGroups, CalUserSetup pCalUserSetup)
         {
             _allGroups = pGroups != null ? pGroups : _calEntryData.Groups;
+            if (!_allGroups.Contains(_lastSelectedGroup))
+                _lastSelectedGroup = null;   // nach Neueinlesen bzw. Löschen gibt es die Gruppe nicht mehr
             if (pCalUserSetup != null || _calTimParams.StartYear < 0)
             {
                 _calUserSetup = pCalUserSetup != null ? pCalUserSetup : Global.CalUserStartSetup;
@@ -244,7 +246,7 @@ namespace Kalender1.Windows
                 PropChanged("CurDateTimeText");
                 if (++_autoUpdateCycles < AUTOUPDATE_CYCLES) return;
                 _autoUpdateCycles = 0;
-                if (!_calEntryData.DataChanged && _calEntryData.EntryFileContentChanged())
+                if (_isWindowActivated && !_calEntryData.DataChanged && _calEntryData.EntryFileContentChanged())   // nicht unter offenem Dialog
                     DoRefreshCalendar();
             };
             _timer.Start();
@@ -465,10 +467,13 @@ namespace Kalender1.Windows
         /// </summary>
         public Entry HandleEditEntry(Entry pEntry)
         {
-            NewOrEditEntryDlg dlg = new NewOrEditEntryDlg(pEntry, _calEntryData, false);
+            NewOrEditEntryDlg dlg = new NewOrEditEntryDlg(pEntry, _calEntryData, DaySelectionKind.Single, !pEntry.Group.IsWritable);
             dlg.ShowDialog();
             if (dlg.Entry != null)
+            {
                 _calEntryData.RepalceEntry(pEntry, dlg.Entry);
+                Global.AlarmJobs.ModifyEntryReminders(pEntry.ID, dlg.Entry.ID);
+            }
             else if (dlg.EntryDeleted)
             {
                 if (pEntry.Group.Kind == Group.Kinds.Termin && pEntry.Date > DateTime.Now
