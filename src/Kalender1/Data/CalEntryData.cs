@@ -295,7 +295,7 @@ namespace Kalender1.Data {
                 }
                 else {
                     _errorSB.Clear();
-                    _errorSB.AppendLine("Fehler bei Laden der Gruppendsatei \n --- " + fi.Url + " ---\n\n" + Util.ErrorText);
+                    _errorSB.AppendLine("Fehler bei Laden der Gruppendsatei \n --- " + fi.Path + " ---\n\n" + Util.ErrorText);
                     fi.Status = PublicGroupFileInfo.StatusE.Fehler;
                     ret = false;
                 }

@@ -115,6 +115,7 @@ namespace Kalender1.Data
 
         public static CalUserSetup LoadFromXML() {
             CalUserSetup setup = Util.ReadFromXML<CalUserSetup>(Global.UserSetupFilePath);
+            if (setup == null) return null;                 // fehlt oder fehlerhaft: CheckUserSetup nimmt die Vorgabe
 
             if (setup.ColumnWidths.Length < MAX_CNT_MONTH) {
                 setup.ColumnWidths = new double[] { -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1 };

@@ -109,7 +109,7 @@ namespace Kalender1.Data
         {
           string team_shortcut = items[0].Replace("\"", "").Trim();
           string team_longname = items[1].Replace("\"", "").Trim();
-          _ttTeamShortCuts.Add(team_shortcut, team_longname);
+          _ttTeamShortCuts[team_shortcut] = team_longname;
           loaded++;
         }
       }

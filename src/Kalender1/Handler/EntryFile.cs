@@ -308,7 +308,7 @@ namespace Kalender1.Handler
             }
             else
             {
-                if (EntryFileLineParser.TTInfoOccured)
+                if (EntryFileLineParser.TTInfoOccured && !IsPublic)
                     WritePrivateGroups(_groups);
             }
 

@@ -331,7 +331,7 @@ namespace Kalender1.Handler
             }
 
             string comment = GetComment(pLine);                                 // Comment rausfinden
-            int commentpos = pLine.IndexOf("#");                                // Comment beschneiden..
+            int commentpos = pLine.IndexOf(CommentTag);                         // Comment beschneiden..
             if (commentpos >= 0)
                 pLine = pLine.Substring(0, commentpos).Trim();
 
@@ -392,8 +392,8 @@ namespace Kalender1.Handler
             sTok++;
             if (sTok < tokens.Length)
             {
-                string sTok1 = tokens[sTok - 1];
-                int idx = pLine.LastIndexOf(sTok1) + sTok1.Length;
+                int idx = 0;                                                    // hinter dem letzten Datums-/Zeit-Token
+                for (int t = 0; t < sTok; t++) idx = pLine.IndexOf(tokens[t], idx) + tokens[t].Length;
                 if (idx >= 0)
                     subject = pLine.Substring(idx).Trim();
             }
@@ -472,7 +472,7 @@ namespace Kalender1.Handler
             DateTime endDT = DateTime.MinValue;
 
             int tokIdx  = 2;
-            bool ok     = DateTime.TryParse(tokens[tokIdx] + " " + tokens[tokIdx+1].Replace(".", ":"), out startDT);
+            bool ok     = DateTime.TryParse(tokens[tokIdx] + " " + tokens[tokIdx+1].Replace(".", ":") + ":01", out startDT);
             if (!ok)
             {
                 Error = "Fehler in Datum/Uhrzeit !";
@@ -497,7 +497,7 @@ namespace Kalender1.Handler
                     sb.Replace(sc_list.Key, sc_list.Value);
             }
 
-            Entry entry = new Entry(pGroup, startDT, endDT, sb.ToString(), string.Empty);
+            Entry entry = new Entry(pGroup, startDT, endDT, sb.ToString().Trim(), string.Empty);
             return entry;
         }
 

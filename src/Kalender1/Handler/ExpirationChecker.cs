@@ -2,7 +2,8 @@
  * Testzeit und Key-Datei dieser (nicht freien) Ausgabe. Die Testzeit zählt ab dem ersten Start:
  * sein Datum steht in K1_Testbeginn.txt im Datenordner (Global.ApplDir). Fehlt die Datei, gilt der
  * Tag, an dem der Datenordner angelegt wurde, und ein späteres Datum in der Datei zählt nicht;
- * so verlängert weder Löschen noch Ändern die Testzeit. Die Key-Datei enthält nur den Key dieses
+ * so verlängert weder Löschen noch Ändern die Testzeit. Bei zurückgestellter Uhr gilt als heute der
+ * späteste Schreibtag einer Datei im Datenordner. Die Key-Datei enthält nur den Key dieses
  * Computers (Coding.CreateKey), den der Käufer in der Kauf-Mail nennt; sie ist keine Lizenz. Das
  * Lizenzverfahren ist nicht Teil des Programms: CheckKeyFile lehnt jede Key-Datei ab.
  */
@@ -53,7 +54,11 @@ namespace Kalender1.Handler {
 		}
 
 		private static int DaysUsed() {
-			return (DateTime.Now.Date - FirstStartDate()).Days;
+			DateTime today = DateTime.Now.Date;
+			if (Directory.Exists(Global.ApplDir))		// Uhr zurückgestellt: heute ist der späteste Schreibtag im Datenordner
+				foreach (string file in Directory.GetFiles(Global.ApplDir))
+					if (File.GetLastWriteTime(file).Date > today) today = File.GetLastWriteTime(file).Date;
+			return (today - FirstStartDate()).Days;
 		}
 
 		/// <summary>

@@ -46,7 +46,7 @@ namespace Kalender1.Handler
 
         ms = s1.Split(tsrChar);
         if (ms.Length > 1) {
-          _TT_TeamShortCuts.Add(ms[0].Trim(), ms[1].Trim());
+          _TT_TeamShortCuts[ms[0].Trim()] = ms[1].Trim();
         }
       }
 
