@@ -79,6 +79,18 @@ namespace Kalender1.Tests
         }
 
         [Fact]
+        public void Parser_KeepsHashInWordAndRepeatedDateInSubject()
+        {
+            EntryFileLineParser.Init(null);
+            var group = new Group("Privat", Group.Kinds.Termin);
+
+            Entry kurs = EntryFileLineParser.ParseEntryLine("3.5.2026 C#-Kurs  # Raum 4", group);
+            Assert.Equal("C#-Kurs", kurs.Name);
+            Assert.Equal("Raum 4", kurs.Comment);
+            Assert.Equal("Fahrt bis 3.5.2026 zurück", EntryFileLineParser.ParseEntryLine("2.5.2026 Fahrt bis 3.5.2026 zurück", group).Name);
+        }
+
+        [Fact]
         public void Searcher_FindsTextInComment_OnlyWhenCommentsAreSearched()
         {
             var group = new Group("Privat", Group.Kinds.Termin);

@@ -43,6 +43,17 @@ namespace Kalender1.Tests
     }
 
     [Fact]
+    public void ClockSetBackIntoPeriod_IsExpired()
+    {
+      File.WriteAllText(Path.Combine(_dir, "K1_Testbeginn.txt"), DateTime.Now.Date.AddDays(-5).ToString("yyyy-MM-dd"));
+      string entryFile = Path.Combine(_dir, "K1_Eintraege.txt");     // geschrieben, bevor die Uhr zurückgestellt wurde
+      File.WriteAllText(entryFile, "");
+      File.SetLastWriteTime(entryFile, DateTime.Now.AddDays(ExpirationChecker.TESTPERIOD_DAYS));
+
+      Assert.True(ExpirationChecker.IsExpired());
+    }
+
+    [Fact]
     public void KeyFileCheck_RefusesKeyFile()
     {
       string keyFile = Path.Combine(_dir, "K1_Key.txt");
