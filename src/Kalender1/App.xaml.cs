@@ -51,15 +51,12 @@ namespace Kalender1
         return;
       }
       if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly) {
-        if (!opts.AtComputerStart_DoStartCalendar) {
+        Reminding.CreateScheduledTasksEntry(opts.AtComputerStart_DoStartCalendar || opts.AtComputerStart_DoRemind);
+        if (opts.AtComputerStart_DoRemind)
           Reminding.CheckAlarms(opts.Reminding_ShowEmptyMsgToo, opts.Reminding_OnlyOnceADay);
-          if (!Reminding.DoOpenCalendarAfterPopup) {
-            Shutdown();
-            return;
-          }
-        }
-        else if (opts.AtComputerStart_DoRemind) {
-          Reminding.CheckAlarms(opts.Reminding_ShowEmptyMsgToo, opts.Reminding_OnlyOnceADay);
+        if (!opts.AtComputerStart_DoStartCalendar && !Reminding.DoOpenCalendarAfterPopup) {
+          Shutdown();
+          return;
         }
         // der Kalender wird geöffnet: auch die Gruppen laden, die beim reinen Erinnern fehlen
         Global.RunMode = Global.RunModeEn.Window;

@@ -118,5 +118,55 @@ namespace Kalender1.Tests
             Assert.Equal("B", K1ClipBoard.EntryBuffer[0].Name);
             Assert.Equal(new DateTime(2026, 5, 2), K1ClipBoard.SourceAreaStartDate);
         }
+
+        // Die Gruppen der Eintragsdatei als neue Objekte einlesen, wie LoadEntries (das über MsgBoxes WPF lädt)
+        private static void Reload(CalEntryData pData)
+        {
+            Global.BasicSetup = (BasicSetup)RuntimeHelpers.GetUninitializedObject(typeof(BasicSetup));
+            pData.Groups.Clear();
+            pData.Groups.AddRange(new EntryFile(pData.EntryFilePath, false).Parse(null));
+        }
+
+        private static CalEntryData LoadData(string pPath, params string[] pLines)
+        {
+            File.WriteAllLines(pPath, pLines, Encoding.Unicode);
+            var data = new CalEntryData();
+            Assert.True(data.GetPrivateEntryFile(pPath));
+            Reload(data);
+            return data;
+        }
+
+        // Kopieren, F5 (neue Gruppen-Objekte), Einfügen eine Woche später: in der aktuellen Gruppe und in der Datei
+        [Fact]
+        public void Paste_AfterReload_AddsToCurrentGroupAndIsWritten()
+        {
+            string path = Path.GetTempFileName();
+            CalEntryData data = LoadData(path, "--------- Privat ---------", "  1.5.2026  Zahnarzt");
+            K1ClipBoard.Copy(data.Groups[0].Entries.ToList(), new DateTime(2026, 5, 1));
+            Reload(data);
+
+            data.AddShiftedEntries(K1ClipBoard.EntryBuffer, TimeSpan.FromDays(7));
+
+            Assert.Equal(new[] { "1.5.2026", "8.5.2026" }, data.Groups[0].Entries.Select(e => e.Date.ToString("d.M.yyyy")));
+            Assert.True(data.WriteToEntryFile());
+            Assert.Contains("8.5.2026  Zahnarzt", File.ReadAllText(path));
+        }
+
+        // Den Tag mit dem Ende eines Zeitraums ziehen (MonthCalRowDropped): der ganze Zeitraum wandert
+        [Fact]
+        public void MoveOfPeriodEndOnly_MovesWholePeriod()
+        {
+            Global.ApplDir = Global.ApplDir ?? Path.GetTempPath();
+            Global.AlarmJobs = new AlarmJobs();
+            CalEntryData data = LoadData(Path.GetTempFileName(), "--------- Privat ---------", "  14.5.2026 - 16.5.2026  Urlaub");
+            Entry end = data.Groups[0].Entries[1];
+
+            data.AddShiftedEntries(new List<Entry> { end }, TimeSpan.FromDays(7));
+            data.RemoveEntry(end);
+
+            Entry[] period = data.Groups[0].Entries;
+            Assert.Equal(new[] { new DateTime(2026, 5, 21), new DateTime(2026, 5, 23) }, period.Select(e => e.Date));
+            Assert.True(period[0].IsBeginOfPeriod && period[1].IsEndOfPeriod && period[0].PartnerEntry == period[1]);
+        }
     }
 }

@@ -18,11 +18,14 @@ namespace Kalender1.Tests
       Assert.True(data.GetPrivateEntryFile(path));
 
       var publGr = new Group("G: Verein", Group.Kinds.Birthday, true) { PublGrFiInfo = new PublicGroupFileInfo(path + ".publ") };
+      Global.PublicGroupFileInfosFilePath = path + ".xml";
+      Global.PublicGroupFileInfos = new PublicGroupFileInfos();
+      Global.PublicGroupFileInfos.Add(publGr.PublGrFiInfo);
       publGr.AddEntry(new Entry(publGr, new DateTime(1980, 5, 17), DateTime.MinValue, "Anna", ""));
 
       Assert.True(data.MakePublicGroupToPrivate(publGr));
       Assert.Equal(Group.Kinds.Birthday, data.Groups[0].Kind);
-      Assert.Equal(PublicGroupFileInfo.StatusE.Deaktiviert, publGr.PublGrFiInfo.Status);
+      Assert.Equal(PublicGroupFileInfo.StatusE.Deaktiviert, PublicGroupFileInfos.LoadFromXMLFile()[0].Status);   // gespeichert
     }
   }
 }

@@ -139,6 +139,24 @@ namespace Kalender1.Data {
             }
         }
 
+        /// <summary>
+        /// Fügt Kopien der beschreibbaren Einträge um pShift verschoben ein (Einfügen, Ziehen). Die Gruppe wird
+        /// über ihren Namen in den aktuellen Daten gesucht (nach dem Neueinlesen sind es andere Objekte);
+        /// ein Zeitraum wird als Ganzes verschoben, auch wenn nur eine seiner Hälften dabei ist.
+        /// </summary>
+        public void AddShiftedEntries(List<Entry> pEntries, TimeSpan pShift) {
+            foreach (var en in pEntries) {
+                var group = en.Group == null ? null : _groups.FirstOrDefault(g => g.Name == en.Group.Name);
+                if (group == null || !group.IsWritable) continue;
+                var partner = en.IsBeginOfPeriod || en.IsEndOfPeriod ? en.PartnerEntry : null;
+                if (partner != null && en.IsEndOfPeriod && pEntries.Any(p => p.IsBeginOfPeriod && p.PartnerEntry == partner.PartnerEntry))
+                    continue;  // kommt mit seinem Anfang
+                var from = partner != null && en.IsEndOfPeriod ? partner.Date : en.Date;
+                var to = partner == null ? DateTime.MinValue : (en.IsEndOfPeriod ? en.Date : partner.Date) + pShift;
+                AddEntry(new Entry(group, from + pShift, to, en.Name, en.Comment, en.AlarmLevel, en.TextmarkerValue));
+            }
+        }
+
         //Deaktivate
         public void DeActivateEntry(int pGroupidx, Entry pEntry) {
             foreach (var e in _groups[pGroupidx].Entries)
@@ -515,6 +533,7 @@ namespace Kalender1.Data {
 
             Groups.Insert(pos, gr);
             pPublGr.PublGrFiInfo.Status = PublicGroupFileInfo.StatusE.Deaktiviert;
+            Global.PublicGroupFileInfos.SaveToXMLFile();
 
             return WriteToEntryFile();
         }

@@ -39,7 +39,7 @@ namespace Kalender1.Dialogs
             }
             Group group = new Group(name, Group.Kinds.Termin);
             if (rbnBirthday.IsChecked == true) group.Kind = Group.Kinds.Birthday;   // sonst gibt "G: " vor dem Namen die Art
-            if (_calEntryData.Groups.Any(g => g.NameWithPrefix == group.NameWithPrefix))
+            if (_calEntryData.Groups.Any(g => g.Name == group.Name))   // die Kalenderdatei kennt die Gruppe am Namen
             {
                 MsgBoxes.Warning(TG.get("Msg_WrnGroupAlreadyExists", group.NameWithPrefix), TG.get("Gen_Hint"));
                 tbxGroupName.SelectAll();

@@ -35,8 +35,12 @@ namespace Kalender1.Dialogs
         public NewOrEditEntryDlg(Entry pEntry, CalEntryData pCalEntryData, DaySelectionKind pDaySelKind, bool pReadOnly)
             : this(pEntry, pCalEntryData, false, pReadOnly) { }
 
+        // Gruppenfenster: ein vorhandener Eintrag bleibt in seiner Gruppe, bei nicht beschreibbarer Gruppe nur ansehen
         public NewOrEditEntryDlg(Entry pEntry, CalEntryData pCalEntryData, bool pIsNew)
-            : this(pEntry, pCalEntryData, pIsNew, false) { }
+            : this(pEntry, pCalEntryData, pIsNew, !pIsNew && !pEntry.Group.IsWritable)
+        {
+            if (!pIsNew) cbxGroup.IsEnabled = false;
+        }
 
         private NewOrEditEntryDlg(Entry pEntry, CalEntryData pCalEntryData, bool pIsNew, bool pReadOnly)
         {

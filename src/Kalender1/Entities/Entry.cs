@@ -42,7 +42,7 @@ namespace Kalender1.Entities {
         public DateTime Date { get; private set; }
         public DateTime ToDate { get; set; }
         public string Name { get; set; }
-        public string Comment { get; private set; }
+        public string Comment { get; set; }
         public int AlarmLevel { get; set; }
         public bool Deaktivated { get; set; }
         public Consts.TM TextmarkerValue { get; set; }

@@ -77,10 +77,10 @@ namespace Kalender1.UserControls
         // Pfeiltasten über den Monatsrand hinaus: zum Nachbarmonat
         private void lbxDays_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.PageUp || e.Key == Key.PageDown || e.Key == Key.Home)
-            {   // Blättern und Startzeitraum sind Kommandos des Fensters: an der ListBox vorbei weiterleiten
+            if (e.Key == Key.PageUp || e.Key == Key.PageDown || e.Key == Key.Home || (e.Key == Key.A && Keyboard.Modifiers == ModifierKeys.Control))
+            {   // Blättern, Startzeitraum und Alles auswählen sind Kommandos des Fensters: an ListBox und ScrollViewer vorbei am Fenster auslösen
                 e.Handled = true;
-                RaiseEvent(new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, e.Key) { RoutedEvent = Keyboard.KeyDownEvent });
+                Window.GetWindow(this).RaiseEvent(new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, e.Key) { RoutedEvent = Keyboard.KeyDownEvent });
                 return;
             }
             var row = lbxDays.SelectedItem as CalRowVM;

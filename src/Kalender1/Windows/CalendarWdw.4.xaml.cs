@@ -190,9 +190,17 @@ namespace Kalender1.Windows
             PropChanged("CalTimParams");
         }
 
-        // Einträge der gewählten Gruppen neu in die Tage eintragen
+        // Einträge der gewählten Gruppen neu in die Tage eintragen; noch nicht geladene öffentliche Gruppen vorher nachladen
         private void DoUpdateCalendar()
         {
+            foreach (Group group in _selGroups.Where(g => !g.EntriesLoaded).ToList())
+                if (!_calEntryData.LateEntriesLoad(group))
+                {
+                    MsgBoxes.Error(_calEntryData.ErrorText);
+                    group.IsSelected = false;
+                    _selGroups.Remove(group);
+                    DoUpdateGroupSelectors();
+                }
             foreach (MonthCalDataVM monthCalDat in _monthCalDats)
                 monthCalDat.FillInEntries(_selGroups, CalRowVM.EntryClearMode.Light);
             _selEntries.Clear();
@@ -308,7 +316,7 @@ namespace Kalender1.Windows
             DateTime startDate = _dragStartCalRowVM != null ? _dragStartCalRowVM.Date : pDropEntry.Date.Date;
             _dragStartCalRowVM = null;
             if (pEffects == DragDropEffects.None || pCalRow.Date == startDate) return;
-            AddShiftedEntries(entries, pCalRow.Date - startDate);
+            _calEntryData.AddShiftedEntries(entries, pCalRow.Date - startDate);
             if (pEffects == DragDropEffects.Move)
                 foreach (Entry entry in entries.Where(en => en.Group != null && en.Group.IsWritable))
                     _calEntryData.RemoveEntry(entry);
@@ -316,34 +324,12 @@ namespace Kalender1.Windows
             DoUpdateCalendar();
         }
 
-        /// <summary>
-        /// Fügt Kopien der beschreibbaren Einträge um pShift verschoben in ihre Gruppen ein; ein Zeitraum als Ganzes
-        /// </summary>
-        private void AddShiftedEntries(List<Entry> pEntries, TimeSpan pShift)
-        {
-            foreach (Entry en in pEntries)
-            {
-                if (en.Group == null || !en.Group.IsWritable) continue;
-                if (en.IsEndOfPeriod && en.PartnerEntry != null && pEntries.Any(p => p.IsBeginOfPeriod && p.PartnerEntry == en.PartnerEntry.PartnerEntry))
-                    continue;  // kommt mit seinem Anfang
-                DateTime toDate = en.IsBeginOfPeriod && en.PartnerEntry != null ? en.PartnerEntry.Date + pShift : DateTime.MinValue;
-                _calEntryData.AddEntry(new Entry(en.Group, en.Date + pShift, toDate, en.Name, en.Comment, en.AlarmLevel, en.TextmarkerValue));
-            }
-        }
-
-        // Gruppenschalter an/aus: öffentliche Gruppen werden beim ersten Einschalten nachgeladen
+        // Gruppenschalter an/aus: öffentliche Gruppen werden beim ersten Einschalten nachgeladen (DoUpdateCalendar)
         private void GroupAcDeactivated(int pGroupIdx)
         {
-            Group group = _calEntryData[pGroupIdx];
-            if (group.IsSelected && !group.EntriesLoaded && !_calEntryData.LateEntriesLoad(group))
-            {
-                MsgBoxes.Error(_calEntryData.ErrorText);
-                group.IsSelected = false;
-                _groupSelectorUCs[pGroupIdx].PropChanged("IsGroupSelected");
-            }
             _selGroups.Clear();
             _selGroups.AddRange(_allGroups.Where(g => g.IsSelected));
-            _lastSelectedGroup = group;
+            _lastSelectedGroup = _calEntryData[pGroupIdx];
             DoUpdateCalendar();
         }
 
@@ -472,6 +458,11 @@ namespace Kalender1.Windows
             if (dlg.Entry != null)
             {
                 _calEntryData.RepalceEntry(pEntry, dlg.Entry);
+                if (dlg.Entry.PartnerEntry != null)
+                {   // der ganze Zeitraum ändert sich: geschrieben wird er aus dem Anfang mit dem Datum des Endes
+                    dlg.Entry.PartnerEntry.Name = dlg.Entry.Name;
+                    dlg.Entry.PartnerEntry.Comment = dlg.Entry.Comment;
+                }
                 Global.AlarmJobs.ModifyEntryReminders(pEntry.ID, dlg.Entry.ID);
             }
             else if (dlg.EntryDeleted)
@@ -556,7 +547,7 @@ namespace Kalender1.Windows
         // Einträge aus K1ClipBoard auf den gewählten Tag, um den Abstand zum Anfang des kopierten Bereichs verschoben
         private void HandlePasteCmdExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            AddShiftedEntries(K1ClipBoard.EntryBuffer, _selectedCalRows.First().Date - K1ClipBoard.SourceAreaStartDate.Date);
+            _calEntryData.AddShiftedEntries(K1ClipBoard.EntryBuffer, _selectedCalRows.First().Date - K1ClipBoard.SourceAreaStartDate.Date);
             DoUpdateCalendar();
         }
 
