@@ -50,8 +50,8 @@ namespace Kalender1
         Shutdown();
         return;
       }
+      Reminding.CreateScheduledTasksEntry(opts.AtComputerStart_DoStartCalendar || opts.AtComputerStart_DoRemind);
       if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly) {
-        Reminding.CreateScheduledTasksEntry(opts.AtComputerStart_DoStartCalendar || opts.AtComputerStart_DoRemind);
         if (opts.AtComputerStart_DoRemind)
           Reminding.CheckAlarms(opts.Reminding_ShowEmptyMsgToo, opts.Reminding_OnlyOnceADay);
         if (!opts.AtComputerStart_DoStartCalendar && !Reminding.DoOpenCalendarAfterPopup) {
@@ -66,7 +66,6 @@ namespace Kalender1
         Reminding.CheckAlarms(opts.Reminding_ShowEmptyMsgToo, opts.Reminding_OnlyOnceADay);
       }
 
-      Reminding.CreateScheduledTasksEntry(opts.AtComputerStart_DoStartCalendar || opts.AtComputerStart_DoRemind);
       AlarmJobHandling.ShowMissedReminders();
       starter.CreateCalendarWdw();
       ShutdownMode = ShutdownMode.OnMainWindowClose;
