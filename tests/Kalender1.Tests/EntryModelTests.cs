@@ -91,6 +91,15 @@ namespace Kalender1.Tests
         }
 
         [Fact]
+        public void Parser_BirthdayOn29FebWithAgeOfNonLeapYear()
+        {
+            EntryFileLineParser.Init(null);
+            var group = new Group("G: Familie", Group.Kinds.Termin);
+
+            Assert.Equal(new DateTime(2023, 2, 28), EntryFileLineParser.ParseEntryLine("Lena 29.2.2024 1", group).Date);
+        }
+
+        [Fact]
         public void Searcher_FindsTextInComment_OnlyWhenCommentsAreSearched()
         {
             var group = new Group("Privat", Group.Kinds.Termin);

@@ -25,7 +25,7 @@ namespace Kalender1.Tests
         [Fact]
         public void ExportGroupToOutlook_ThenImport_GivesBirthdaysAsYearlySeries()
         {
-            var group = new Group("Geburtstage", Group.Kinds.Birthday) { Kind = Group.Kinds.Birthday };
+            var group = new Group("Geburtstage", Group.Kinds.Birthday);
             group.AddEntry(new Entry(group, new DateTime(1980, 5, 17), DateTime.MinValue, "Anna", ""));
             group.AddEntry(new Entry(group, new DateTime(1975, 1, 2), DateTime.MinValue, "Bert", ""));
 

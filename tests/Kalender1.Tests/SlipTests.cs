@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using Kalender1.Data;
 using Kalender1.Entities;
+using Kalender1.Handler;
 using Xunit;
 
 namespace Kalender1.Tests
@@ -26,6 +27,15 @@ namespace Kalender1.Tests
       Assert.True(data.MakePublicGroupToPrivate(publGr));
       Assert.Equal(Group.Kinds.Birthday, data.Groups[0].Kind);
       Assert.Equal(PublicGroupFileInfo.StatusE.Deaktiviert, PublicGroupFileInfos.LoadFromXMLFile()[0].Status);   // gespeichert
+    }
+
+    [Fact]
+    public void VersionPage_CellWithoutClosingTag_GivesItsVersion()
+    {
+      string path = Path.GetTempFileName();
+      File.WriteAllText(path, "<table>\n<th>Version</th>\n<tr>\n<td>2.1.0\n</td>\n</tr>\n</table>\n");
+
+      Assert.Equal(new Version(2, 1, 0), NewVersionChecker.GetVersionFromK1VersionFile(path, null));
     }
   }
 }

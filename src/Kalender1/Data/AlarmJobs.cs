@@ -135,30 +135,29 @@ namespace Kalender1.Data
 
             foreach (AlarmJob rem in searchRemind)
             {
-                // All matches are removed, but remindDt keeps only the last one's shifted time, so
-                // at most one new reminder is created.
+                // Each match is removed and created anew at its own shifted time.
                 remindDt = rem.RemindDT + span;
                 Remove(rem);                
-            }
 
-            //--- Save only if the reminds is in the future not in the past
-            DateTime dtnow = DateTime.Now;
-            // Example: the shifted time is 8:00 today but it is already 9:00, so the entry's own
-            // time is tried instead.
-            if (remindDt < dtnow) remindDt = pNewEnId.DateNTime;     //--- Backup remind time is the entry's own date and time
-            if (remindDt < dtnow) return;                            //--- Done if the new date is also in the past
+                //--- Save only if the reminds is in the future not in the past
+                DateTime dtnow = DateTime.Now;
+                // Example: the shifted time is 8:00 today but it is already 9:00, so the entry's own
+                // time is tried instead.
+                if (remindDt < dtnow) remindDt = pNewEnId.DateNTime;     //--- Backup remind time is the entry's own date and time
+                if (remindDt < dtnow) continue;                          //--- Skipped if the new date is also in the past
 
-            AlarmJob newRem = new AlarmJob(pNewEnId.Name, pNewEnId.DateNTime, remindDt);
-            newRem.EntryId = pNewEnId;
+                AlarmJob newRem = new AlarmJob(pNewEnId.Name, pNewEnId.DateNTime, remindDt);
+                newRem.EntryId = pNewEnId;
            
-            // Add saves the file before the task exists; if creating the task fails, the reminder
-            // stays in the list and file, and only ErrorText records the failure.
-            Add(newRem);
+                // Add saves the file before the task exists; if creating the task fails, the reminder
+                // stays in the list and file, and only ErrorText records the failure.
+                Add(newRem);
 
-           bool res = TaskScheduling.CreateScheduledTasksEntry(newRem);
-            if (!res)
-            {
-                ErrorText = TaskScheduling.ErrorText;
+               bool res = TaskScheduling.CreateScheduledTasksEntry(newRem);
+                if (!res)
+                {
+                    ErrorText = TaskScheduling.ErrorText;
+                }
             }
         }
 

@@ -215,7 +215,11 @@ namespace Kalender1.Data {
             //Wenn publ. Dateien eingelesen werden, werden im gegensatz zu den privaten Dateien die Entrydaten 
             //aus der Datei i.d. Liste groubs eingehängt. Dann muss die Liste am Ende null gesetzt werden ! sonst landet man auf lange Sicht im Chaos
             if (_dataChenged) {
-                WriteToEntryFile();
+                if (!WriteToEntryFile()) { // nicht neu einlesen, sonst wären die ungespeicherten Änderungen verloren
+                    _dataChenged = true;
+                    _errorSB.Append(_privateEntryFile.ErrorText);
+                    return ERROR;
+                }
                 
             }
             _groups = _privateEntryFile.Parse(null);
@@ -269,6 +273,7 @@ namespace Kalender1.Data {
                             if (res == Util.InternetResult.NoInternetConnection) {
                                 fi.Status = PublicGroupFileInfo.StatusE.Fehler;
                                 Global.WorkingInternetConnection = false;
+                                File.Delete(tfilename);
                                 continue;
                             }
 
@@ -313,7 +318,7 @@ namespace Kalender1.Data {
                 }
                 else {
                     _errorSB.Clear();
-                    _errorSB.AppendLine("Fehler bei Laden der Gruppendsatei \n --- " + fi.Path + " ---\n\n" + Util.ErrorText);
+                    _errorSB.AppendLine("Fehler bei Laden der Gruppendsatei \n --- " + fi.Path + " ---\n\n" + ff.ErrorText);
                     fi.Status = PublicGroupFileInfo.StatusE.Fehler;
                     ret = false;
                 }
@@ -591,7 +596,7 @@ namespace Kalender1.Data {
                     dfrom = rp.PatternStartDate;
                 }
                 else {
-                    dfrom = new DateTime(DateTime.Now.Year, dfrom.Month, dfrom.Day);
+                    dfrom = dfrom.Date.AddYears(DateTime.Now.Year - dfrom.Year);   // 29.2. in Jahren ohne diesen Tag am 28.2.
                     name = "Geburtstag " + name;
                 }
             }

@@ -146,6 +146,7 @@ namespace Kalender1.Data {
              && cs.MonthHeaderColorIdx == this.MonthHeaderColorIdx
              && cs.TodayColorIdx == this.TodayColorIdx
              && cs.MarkSaturdays == this.MarkSaturdays
+             && cs.CurTextmarkerColorIdx == this.CurTextmarkerColorIdx
              && cs.MonthHeader3D == this.MonthHeader3D;
     }
 

@@ -164,7 +164,7 @@ namespace Kalender1.Data
           return false;
         }
       }
-      sAlreadyInUse = _fileInfos.Where(fi => fi.DsplPathUrl == pUrl && fi.Status == PublicGroupFileInfo.StatusE.Deaktiviert);
+      sAlreadyInUse = _fileInfos.Where(fi => fi.DsplPathUrl == pUrl);
       if (sAlreadyInUse.Count() == 0)
       {
         LastUrl = pUrl;

@@ -14,6 +14,10 @@ namespace Kalender1.Entities
     /// </summary>
     public static string IdStartString = TG.get("AlarmClock_TaskSchedEntry");
     /// <summary>
+    /// Uhrzeit (Ticks) der zuletzt vergebenen ID
+    /// </summary>
+    private static long _lastIdTicks;
+    /// <summary>
     /// Unterschiedliche Erinnerungstöne
     /// </summary>
     public enum RingToneEn
@@ -69,6 +73,7 @@ namespace Kalender1.Entities
       Text = pEn.Name;
       EventDT = pEn.Date;
       RemindDT = EventDT;
+      EntryId = new Entry.IDStruct(pEn);
       RingTone = Kalender1.Data.Global.BasicSetup.RingTone;
     }
     /// <summary>
@@ -87,11 +92,12 @@ namespace Kalender1.Entities
       return "Meldung: " + this.Text + "> \n  Zeit: " + this.RemindDT.ToString("G");
     }
     /// <summary>
-    /// Erzeugt eine ID Sting, der die Uhrzeit mit enthält.
+    /// Erzeugt eine ID Sting, der die Uhrzeit mit enthält; innerhalb eines Uhr-Takts zählt sie weiter.
     /// </summary>
     private static string CreateReminderID()
     {
-      return IdStartString + DateTime.Now.Ticks.ToString() + "-";
+      _lastIdTicks = Math.Max(DateTime.Now.Ticks, _lastIdTicks + 1);
+      return IdStartString + _lastIdTicks.ToString() + "-";
     }
     //-------------------
     #endregion

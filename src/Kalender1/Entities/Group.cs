@@ -95,7 +95,7 @@ namespace Kalender1.Entities {
             IsPublic = pIsPublic;
             IsShared = pIsShared;
             IsOwn = pAuthor == Environment.UserName;
-            _kind = _groupSign != null ? Kinds.Birthday : Kinds.Termin;
+            _kind = _groupSign != null || pKind == Kinds.Birthday ? Kinds.Birthday : Kinds.Termin;
             _entries = new List<Entry>();
             _commentLines = new List<string>();
             GroupFgColorIdx = 0;

@@ -233,6 +233,7 @@ namespace Kalender1.Handler
                 parse_ok = DateTime.TryParse(tok, out birthday);
                 if (parse_ok)
                 {
+                    int datePos = pLine.IndexOf(tok);                           // das Alter folgt dem Datum
                     pLine = pLine.Replace(tok, "");
                     if (idx < (tokens.Length - 1))
                     {
@@ -246,8 +247,8 @@ namespace Kalender1.Handler
                             if (age >= 0 && age <= MaxPlausisbleAge)
                             {
                                 ageok = true;
-                                birthday = new DateTime(birthday.Year - age, birthday.Month, birthday.Day);
-                                pLine = pLine.Replace(tok1, "");
+                                birthday = birthday.AddYears(-age);
+                                pLine = pLine.Remove(pLine.IndexOf(tok1, datePos), tok1.Length);
                             }
                         }
                         if (!ageok)

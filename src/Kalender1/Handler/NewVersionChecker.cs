@@ -135,7 +135,7 @@ namespace Kalender1.Handler {
 					wtrOldPage = false;
 					int p = line.IndexOf('>') + 1;
 					int q = line.LastIndexOf('<');
-					int len = q - p;
+					int len = (q >= p ? q : line.Length) - p;	// without a closing tag, up to the line end
 					aktText = line.Substring(p, len).Trim();
 					// Only the first row read supplies the reported version.
 					if(newVersion) {

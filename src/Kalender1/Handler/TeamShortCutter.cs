@@ -28,6 +28,7 @@ namespace Kalender1.Handler
 
       if (ir != Util.InternetResult.Ok) {
         _errorSb.AppendLine(Util.ErrorText);
+        File.Delete(str);
         return false;
       }
       System.Text.Encoding enc = Util.GetEncoding(str);
@@ -35,6 +36,7 @@ namespace Kalender1.Handler
       if (enc == null) return false;
 
       string[] ss = File.ReadAllLines(str, enc);
+      File.Delete(str);
       
       string[] ms;
       char tsrChar = '=';
