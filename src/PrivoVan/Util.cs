@@ -260,7 +260,7 @@ namespace PrivoVan
                var bom = new byte[4];
                reader.Read(bom, 0, 4);
 
-               if (bom[0] == 0xff && bom[1] == 0xfe)
+               if (bom[0] == 0xff && bom[1] == 0xfe && (bom[2] != 0 || bom[3] != 0)) // FF FE 00 00 ist UTF-32 LE (unten)
                {
                   enc = Encoding.Unicode;
                }
@@ -455,7 +455,7 @@ namespace PrivoVan
          InternetResult result = InternetResult.Ok;
          ErrorText = string.Empty;
          bool tempIsUsed = false;
-         ProxyChanged = true;  // optimistisch
+         ProxyChanged = false;  // true erst nach neuer Proxy-Eingabe und erfolgreichem Download
          WebClient client = null;
          string dest = pDestinationPath;
          if (string.IsNullOrEmpty(dest)) 
@@ -552,7 +552,7 @@ namespace PrivoVan
       {
          string s = null;
          ErrorText = string.Empty;
-         ProxyChanged = true;  // optimistisch
+         ProxyChanged = false;  // true erst nach neuer Proxy-Eingabe und erfolgreichem Download
          WebClient client = null;
          try
          {
@@ -572,7 +572,7 @@ namespace PrivoVan
             s = null;
             ErrorText = TG.get("Msg_ErrorLoadingContentFile",pUrl) + "\n\n " + ex.Message; 
             string msg = ex.Message.ToLower();
-            if (ProxyProb(msg))
+            if (ProxyProb(msg) && !_proxyOneTimeOpened)
             {
                ProxyDlg dlg = new ProxyDlg(_proxyServer, _proxyPortNr);
                dlg.ShowDialog();
@@ -779,6 +779,7 @@ namespace PrivoVan
       public static string DownLoadStringViaWebRequest(string pUrl, string pProxyNode, int pPortNr)
       {
          string content = "";
+         HttpWebResponse webResponse = null;
          try
          {
             WebProxy wp = new WebProxy(pProxyNode, pPortNr);
@@ -786,7 +787,7 @@ namespace PrivoVan
             WebRequest request = WebRequest.Create(pUrl);
             request.Proxy = wp;
 
-            HttpWebResponse webResponse = (HttpWebResponse)request.GetResponse();
+            webResponse = (HttpWebResponse)request.GetResponse();
             Stream objStream = webResponse.GetResponseStream();
 
             Encoding enc = System.Text.Encoding.GetEncoding("utf-8");
@@ -811,6 +812,10 @@ namespace PrivoVan
          {
             ErrorText = TG.get("Msg_ErrorReadingFromUrlViaProxy", pUrl, pProxyNode) + "\n\n" + ex.Message;
          } 
+         finally
+         {
+            if (webResponse != null) webResponse.Close(); // schließt auch Stream und Verbindung nach einem Fehler
+         }
          return content;
       }
 
@@ -964,12 +969,14 @@ namespace PrivoVan
          {
             int pos1 = pText.IndexOf(pSearchStr);
             int pos2 = pos1 + pSearchStr.Length;
-            if (pos1 >= 0)
+            while (!dabei && pos1 >= 0)
             {
                if ((pos1 == 0 || IsLimiter(pText, pos1 - 1)) && (pos2 >= pText.Length || IsLimiter(pText, pos2)))
                {
                   dabei = true;
                }
+               pos1 = pText.IndexOf(pSearchStr, pos1 + 1); // auch spätere Vorkommen prüfen
+               pos2 = pos1 + pSearchStr.Length;
             }
          }
          return dabei;
@@ -1154,7 +1161,7 @@ namespace PrivoVan
 
       public static Color ColorOffs(Color pC, sbyte pOffs)
       {
-         return Color.FromRgb((byte)(pC.R + pOffs), (byte)(pC.G + pOffs), (byte)(pC.B + pOffs));
+         return Color.FromRgb((byte)Max(0, Min(255, pC.R + pOffs)), (byte)Max(0, Min(255, pC.G + pOffs)), (byte)Max(0, Min(255, pC.B + pOffs)));
       }
 
       public static SolidColorBrush ScbhOffs(Color pC, sbyte pOffs)

@@ -43,5 +43,14 @@ namespace Kalender1.Tests
       // Fronleichnam (BW BY HE NW RP SL) nicht in Sachsen
       Assert.Empty(HdsOfYears.GetHolidays(new DateTime(2026, 6, 4)));
     }
+
+    [Fact]
+    public void HolidaysOfYear_StateIndexChanged_SameYearFollowsNewState()
+    {
+      Kalender1.Utilities.HolidaysOfYear.StateIndex = 1; // Baden-Württemberg: Heilige Drei Könige frei
+      Assert.True(Kalender1.Utilities.HolidaysOfYear.GetInstance(2026).Holidays.Find(h => h.Name == "Heilige Drei Könige").IsFree);
+      Kalender1.Utilities.HolidaysOfYear.StateIndex = 3; // Berlin: nicht frei
+      Assert.False(Kalender1.Utilities.HolidaysOfYear.GetInstance(2026).Holidays.Find(h => h.Name == "Heilige Drei Könige").IsFree);
+    }
   }
 }

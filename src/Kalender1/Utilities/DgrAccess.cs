@@ -32,7 +32,7 @@ namespace Kalender1.Utilities
 
         if( presenter == null ) // may be virtualized, bring into view and try again
         {
-          grid.ScrollIntoView( row, grid.Columns[column] );
+          grid.ScrollIntoView( row.Item, grid.Columns[column] );
           presenter = GetVisualChild<DataGridCellsPresenter>( row );
         }
 

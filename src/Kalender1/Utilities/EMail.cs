@@ -35,18 +35,19 @@ namespace Kalender1.Utilities {
 
 		public static bool Send(string pReceiver, string pSubject, string pBody, string pAttachmentFs) {
 			_receiver = pReceiver;
-			_msg = new MailMessage(_sender, _receiver, pSubject, pBody);
 			bool isOk;
-			SmtpClient client = new SmtpClient(_mailHost);
-			client.UseDefaultCredentials = false;
-			client.EnableSsl = true;
-			client.Credentials = new NetworkCredential("<MAIL_USER>", "<MAIL_PASSWORD>");
-			// The file is attached as generic binary data, whatever its real type.
-			if(!string.IsNullOrEmpty(pAttachmentFs)) {
-				Attachment attach = new Attachment(pAttachmentFs, "application/octet-stream");
-				_msg.Attachments.Add(attach);
-			}
+			SmtpClient client = null;
 			try {
+				_msg = new MailMessage(_sender, _receiver, pSubject, pBody);
+				client = new SmtpClient(_mailHost);
+				client.UseDefaultCredentials = false;
+				client.EnableSsl = true;
+				client.Credentials = new NetworkCredential("<MAIL_USER>", "<MAIL_PASSWORD>");
+				// The file is attached as generic binary data, whatever its real type.
+				if(!string.IsNullOrEmpty(pAttachmentFs)) {
+					Attachment attach = new Attachment(pAttachmentFs, "application/octet-stream");
+					_msg.Attachments.Add(attach);
+				}
 				client.Send(_msg);
 				isOk = true;
 				// Clearing the text on success means ErrorText always describes the most recent
@@ -56,6 +57,10 @@ namespace Kalender1.Utilities {
 				_errorText = "Error sending Mail to MailHost: " + _mailHost +
 				  ", Receiver: " + _receiver + "\n----------------------------\n" + ex.Message;
 				isOk = false;
+			} finally {
+				// Message (with its attachment) and client are released after every send.
+				if(_msg != null) _msg.Dispose();
+				if(client != null) client.Dispose();
 			}
 			return isOk;
 		}

@@ -39,6 +39,7 @@ namespace Kalender1.Utilities
       {
         if (_InstanceList != null)
           _InstanceList.Clear();
+        _Instance = null;
         _stateIndex = value;
       }
     }

@@ -19,10 +19,10 @@ namespace Kalender1.Utilities
         public StringInputDlgDaBi(String pTitel, String pLabel, string pDefaultText)
         {
             InitializeComponent();
-            this.DataContext = this;
             this.Titel = pTitel;
             this.Label = pLabel;
             this.InputText = pDefaultText;
+            this.DataContext = this;
             tbxInputText.Focus();
             tbxInputText.SelectAll();
         }

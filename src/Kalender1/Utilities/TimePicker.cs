@@ -31,7 +31,7 @@ namespace Kalender1.Utilities {
       TimeSpan ts = new TimeSpan(0, 0, 0);
       TimeSpan incrTS = TimeSpan.FromMinutes(IntervalMinutes);
       int curHourMinutes = (int)_now.TimeOfDay.TotalMinutes;
-      int nextMinutes = ((curHourMinutes - 1) / IntervalMinutes + 1) * IntervalMinutes;
+      int nextMinutes = ((curHourMinutes + IntervalMinutes - 1) / IntervalMinutes) * IntervalMinutes;
       if (nextMinutes >= (60 * 24)) {
         nextMinutes -= 24 * 60;
       }
@@ -60,7 +60,7 @@ namespace Kalender1.Utilities {
     public void ScrollToTime(TimeSpan pTs) { // scrollt zu dem Listboxitem, dessen Wert zur relevanten Planzeit davor liegt
       TimeSpan exactTime = new TimeSpan(pTs.Hours, 0, 0);
       TimeSpan offsTime = exactTime + new TimeSpan(1, 0, 0); // eine um eins höher rein weil beim Scroll auf die ObenKlammer zugegriffen wird
-      int idx = _timeSpans.IndexOf(offsTime);
+      int idx = _timeSpans.IndexOf(offsTime.Days > 0 ? exactTime : offsTime); // 24:00 gibt es nicht, dann 23:00
       if (idx > -1) {
         ListBoxItem lbiMeasure = lbxTimes.Items[0] as ListBoxItem;
         lbiMeasure.Measure(new Size(1000, 1000));

@@ -2,7 +2,8 @@
  * Reads a local HTML file line by line and takes the text of the first table cell as a version
  * number. GetFromHtmlFile finds the file encoding through Util.GetEncoding and reads all lines.
  * After skipping the very first line, it cuts out the text between the first '>' and the last '<'
- * of the first line starting with "<td", then parses it with System.Version.TryParse. On an
+ * (or the line end, when the cell closes on a later line) of the first line starting with "<td",
+ * then parses it with System.Version.TryParse. On an
  * unknown encoding or a read exception it returns null and the reason is kept in ErrorStr.
  */
 using System;
@@ -77,7 +78,7 @@ namespace Kalender1.Utilities
           {
             int p1 = line.IndexOf('>') + 1;
             int p4 = line.LastIndexOf('<');
-            int len = p4 - p1;
+            int len = (p4 >= p1 ? p4 : line.Length) - p1; // schließendes Tag erst auf einer späteren Zeile
             tstr = line.Substring(p1, len);
           }
         }
