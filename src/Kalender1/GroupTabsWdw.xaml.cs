@@ -424,7 +424,7 @@ namespace Kalender1
 
             if (e.AddedItems.Count < 1) return;
 
-            TabItem item = e.AddedItems[0] as TabItem;
+            TabItem item = tbcPanel.SelectedItem as TabItem;   // nach einem Neuaufbau (UpdateWindow) nicht mehr e.AddedItems[0]
             if (item != null) {
 
                 _curLbx = item.Content as ListBox;
@@ -525,7 +525,7 @@ namespace Kalender1
         private void HandleEntriesDeleteExecuted(object sender, ExecutedRoutedEventArgs e) {
             List<Entry> entryList = GetSelectedEntries();
 
-            if (entryList.Count > 1) {
+            if (entryList.Count > 0) {
                 MessageBoxResult anws = MsgBoxes.Question(entryList.Count.ToString() + " "
                                             + TG.get("Msg_QstReallyDelete", TG.get("Gen_Entries")), TG.get("Gen_BetterAsked"));
 
@@ -721,7 +721,7 @@ namespace Kalender1
 
         private void SelectEntry(Entry pEntry) {
             bool bFound = false;
-            bool atEnd = false;
+            bool atEnd = _curLbx.Items.Count == 0;
             int i = 0;
             Entry curMatchedEntry = null;
             while (!bFound && !atEnd) {

@@ -145,12 +145,14 @@ namespace Kalender1.Dialogs
 			dlg.ShowDialog();
 			if (dlg.AlarmJob != null)
 			{
-				Global.AlarmJobs.Remove(_selReminders[0]);
 				bool erg = Handler.AlarmJobHandling.CheckInReminder(dlg.AlarmJob);
 				if (!erg)
 				{
 					MsgBoxes.Error(Handler.AlarmJobHandling.ErrorText);
+					Global.AlarmJobs.Remove(dlg.AlarmJob);  // der bisherige Auftrag bleibt
 				}
+				else
+					Global.AlarmJobs.Remove(_selReminders[0]);
 				FillList();
 				Global.AlarmJobs.SaveToXMLFile();
 			}

@@ -128,7 +128,7 @@ namespace Kalender1.Dialogs
 
       tbxText.Text = pAlarmJob.Text;
       if (Global.BasicSetup == null) Global.BasicSetup = BasicSetup.LoadFromXML();
-      DateTime dt = _today + Global.BasicSetup.RemindAt;   // Default "im" aus globalausschlag
+      DateTime dt = pAlarmJob.RemindDT;                    // "Um" des Auftrags
       while (dt <= _now) dt = dt.AddHours(1);
       tbxRemindAt.Text = DateTimeString(dt);                                  // "Um"
       tbxRemindIn.Text = Global.BasicSetup.RemindIn.ToString("T");            // "In"

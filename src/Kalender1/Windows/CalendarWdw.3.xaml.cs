@@ -235,6 +235,10 @@ namespace Kalender1.Windows
       { // user wants to save the group
         var entryFile = new EntryFile(publGrDlg.SelectedPath, true, publGrDlg.WriteAccesForAll);
         var result = entryFile.Write(treatGroup);  // save
+        if (!result)
+        { MsgBoxes.Error(entryFile.ErrorText);
+          return;
+        }
 
         Global.PublicGroupFileInfos.Add(new PublicGroupFileInfo(publGrDlg.SelectedPath));
         Global.PublicGroupFileInfos.SaveToXMLFile();
@@ -358,9 +362,9 @@ namespace Kalender1.Windows
     public void MarkAllEntriesOfGroupSelUC(GroupSelectorUC pGroupSelUC, Consts.TM pTextMarkerValue)
     {
       var grp = pGroupSelUC.Group;
+      var changed = grp.TextmarkerValue != pTextMarkerValue;  // the group's own mark is written as well
       grp.TextmarkerValue = pTextMarkerValue;
 
-      var changed = false;
       foreach (var entry in grp.Entries)
       {
         if (entry.TextmarkerValue != Consts.TM.NotSet)
@@ -584,7 +588,7 @@ namespace Kalender1.Windows
     private void HandleDeleteViewCanExecute(object sender, CanExecuteRoutedEventArgs e)
     {
       var clickedRBtn = e.Source as RadioButton;  // the radiobutton for the custom view
-      if (clickedRBtn == null) MsgBoxes.Info("Event source is no RadioButton-");
+      if (clickedRBtn == null) System.Diagnostics.Debug.WriteLine("Event source is no RadioButton-");  // no modal box while the commands are re-queried
       if (clickedRBtn == null) return;  // no custom view but one of the standard views speciifed
       var name = clickedRBtn.Tag as string; // used to identify allowed tag (only for custom views). for standard views tag = null
       e.CanExecute = !string.IsNullOrEmpty(name); // don't allow to delete a standard view

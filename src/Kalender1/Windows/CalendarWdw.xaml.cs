@@ -219,7 +219,7 @@ namespace Kalender1.Windows
         private static RoutedUICommand _goFwd3Cmd = new RoutedUICommand
         (string.Format(r.Current.Res("Str0187"), 12), "GoFwd3", typeof(CalendarWdw));
         private static RoutedUICommand _goBwd1Cmd = new RoutedUICommand
-        (r.Current.Res("Str0187"), "GoBwd1", typeof(CalendarWdw));
+        (r.Current.Res("Str0186"), "GoBwd1", typeof(CalendarWdw));
         private static RoutedUICommand _goBwd2Cmd = new RoutedUICommand
         (string.Format(r.Current.Res("Str0186"), " 1/2 "), "GoBwd2", typeof(CalendarWdw));
         private static RoutedUICommand _goBwd3Cmd = new RoutedUICommand

@@ -332,7 +332,8 @@ namespace Kalender1.Windows
             _calRowVM.RemoveEntry(entryEl);
             if (editedEntry.ToDate == DateTime.MinValue)
             {
-               if (editedEntry.Date.Day == _calRowVM.Date.Day && editedEntry.Date.Month == _calRowVM.Date.Month)
+               if (editedEntry.Date.Day == _calRowVM.Date.Day && editedEntry.Date.Month == _calRowVM.Date.Month
+                   && (editedEntry.Group.Kind != Group.Kinds.Termin || editedEntry.Date.Year == _calRowVM.Date.Year))
                   _calRowVM.AddEntry(editedEntry);
             }
             else
@@ -726,6 +727,14 @@ namespace Kalender1.Windows
          int ix;
          if ((ix = ApplicationCommands.Close.InputGestures.Count) > 0)
             ApplicationCommands.Close.InputGestures.RemoveAt(ix - 1);
+         if ((ix = ApplicationCommands.Delete.InputGestures.Count) > 0)
+            ApplicationCommands.Delete.InputGestures.RemoveAt(ix - 1);
+         if ((ix = ApplicationCommands.New.InputGestures.Count) > 0)
+            ApplicationCommands.New.InputGestures.RemoveAt(ix - 1);
+         if ((ix = ApplicationCommands.Copy.InputGestures.Count) > 0)
+            ApplicationCommands.Copy.InputGestures.RemoveAt(ix - 1);
+         if ((ix = ApplicationCommands.Cut.InputGestures.Count) > 0)
+            ApplicationCommands.Cut.InputGestures.RemoveAt(ix - 1);
 
          if(InputConfirmed) Global.WindowDataTable.StoreWindowData("DayViewDlg", this);
       }

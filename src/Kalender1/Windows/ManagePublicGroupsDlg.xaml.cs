@@ -193,7 +193,7 @@ namespace Kalender1.Windows
 
     private void FilterCanExec( object sender, CanExecuteRoutedEventArgs e )
     {
-      e.CanExecute = true;
+      e.CanExecute = ( lvwPublicGroupFieInfos != null && lvwPublicGroupFieInfos.SelectedIndex >= 0 );
     }
     #endregion
 
@@ -250,7 +250,8 @@ namespace Kalender1.Windows
 
     private void lvwPublicGroupFieInfos_MouseDoubleClick( object sender, MouseButtonEventArgs e )
     {
-      AkticeDeactiveCmdH( null, null );
+      if( lvwPublicGroupFieInfos.SelectedIndex >= 0 )
+        AkticeDeactiveCmdH( null, null );
     }
 
     private void lvwPublicGroupFieInfos_SelectionChanged( object sender, SelectionChangedEventArgs e )

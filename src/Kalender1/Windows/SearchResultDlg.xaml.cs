@@ -126,6 +126,8 @@ namespace Kalender1.Windows
             int i;
             if ( (i = ApplicationCommands.Close.InputGestures.Count) > 0)
                 ApplicationCommands.Close.InputGestures.RemoveAt(i-1);
+            if ( (i = ApplicationCommands.Close.InputGestures.Count) > 0)   // auch die Escape-Geste aus dem Konstruktor
+                ApplicationCommands.Close.InputGestures.RemoveAt(i-1);
         }
 
         private int RealSelectedEntryCount()
