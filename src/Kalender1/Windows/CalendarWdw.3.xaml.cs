@@ -362,9 +362,9 @@ namespace Kalender1.Windows
     public void MarkAllEntriesOfGroupSelUC(GroupSelectorUC pGroupSelUC, Consts.TM pTextMarkerValue)
     {
       var grp = pGroupSelUC.Group;
-      var changed = grp.TextmarkerValue != pTextMarkerValue;  // the group's own mark is written as well
       grp.TextmarkerValue = pTextMarkerValue;
 
+      var changed = false;
       foreach (var entry in grp.Entries)
       {
         if (entry.TextmarkerValue != Consts.TM.NotSet)
