@@ -43,8 +43,8 @@ namespace Kalender1.Windows
 
     private Group GetPrivateGroupToTreat(ExecutedRoutedEventArgs pEvArgs)
     {
-      Group group = (Group) null;
-      GroupSelectorUC groupSelectorUc = pEvArgs == null ? (GroupSelectorUC) null : pEvArgs.Source as GroupSelectorUC;
+      Group group = null;
+      GroupSelectorUC groupSelectorUc = pEvArgs == null ? null : pEvArgs.Source as GroupSelectorUC;
       if (groupSelectorUc != null && !groupSelectorUc.Group.IsPublic)
         group = groupSelectorUc.Group;
       else if (this._selGroups != null && this._selGroups.Count == 1 && !this._selGroups[0].IsPublic)
@@ -74,7 +74,7 @@ namespace Kalender1.Windows
         Global.ColorSetup = colorSetupDlg.WorkSetup;
         Global.ColorSetup.SaveToXML();
         Consts.Setup();
-        CreateCalendarWdw((List<Group>) null, (CalUserSetup) null);
+        CreateCalendarWdw(null, null);
       }
       else
       {
@@ -82,7 +82,7 @@ namespace Kalender1.Windows
           return;
         Global.ColorSetup = colorSetupDlg.WorkSetup;
         Consts.Setup();
-        CreateCalendarWdw((List<Group>) null, (CalUserSetup) null);
+        CreateCalendarWdw(null, null);
       }
     }
 
@@ -131,7 +131,7 @@ namespace Kalender1.Windows
       if (!this._dlgSearchStart.SearchForGroup)
       {
         this._calEntryData.LateLoadAllGroups();
-        List<Entry> entries = new Searcher(this._dlgSearchStart.SearchText, this._dlgSearchStart.OptionCaseSensitive, this._dlgSearchStart.OptionCommentsToo, (List<Entry>) null).Search();
+        List<Entry> entries = new Searcher(this._dlgSearchStart.SearchText, this._dlgSearchStart.OptionCaseSensitive, this._dlgSearchStart.OptionCommentsToo, null).Search();
         if (entries != null && entries.Count > 0)
         {
           if (entries.Count == 1)
@@ -166,10 +166,10 @@ namespace Kalender1.Windows
           foreach (Group group in list)
             group.IsSelected = true;
           this._selGroups.Clear();
-          this._selGroups.AddRange((IEnumerable<Group>) list);
+          this._selGroups.AddRange(list);
           this._selEntries.Clear();
           this._selectedCalRows.Clear();
-          this._lastSelectedGroup = list.First<Group>();
+          this._lastSelectedGroup = list.First();
           this.ResetPreSelection();
           this.DoUpdateGroupSelectors();
           this.DoUpdateCalendar();
@@ -182,14 +182,14 @@ namespace Kalender1.Windows
     private void HandleHelpCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       if (this._helpWdw == null)
-        this._helpWdw = (Window) new HelpWdw();
+        this._helpWdw = new HelpWdw();
       this._helpWdw.ShowDialog();
     }
 
     private void HandleUpgradeCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       if (this._helpUpgradeWdw == null)
-        this._helpUpgradeWdw = (Window) new HelpUpgradeWdw();
+        this._helpUpgradeWdw = new HelpUpgradeWdw();
       this._helpUpgradeWdw.ShowDialog();
     }
 
@@ -220,16 +220,7 @@ namespace Kalender1.Windows
     {
       LoadFromNetDlg loadFromNetDlg = new LoadFromNetDlg(Global.PublicGroupFileInfos.LastUrl);
       loadFromNetDlg.ShowDialog();
-      bool? nullable;
-      int num;
-      if (loadFromNetDlg.DialogResult.GetValueOrDefault())
-      {
-        nullable = loadFromNetDlg.DialogResult;
-        num = nullable.HasValue ? 1 : 0;
-      }
-      else
-        num = 0;
-      if (num == 0)
+      if (loadFromNetDlg.DialogResult != true)
         return;
       Global.PublicGroupFileInfos.LoadNewNetFileInfo(loadFromNetDlg.Url, loadFromNetDlg.Filter);
       Global.PublicGroupFileInfos.LastUrl = loadFromNetDlg.Url;
@@ -254,16 +245,7 @@ namespace Kalender1.Windows
       if (!loadFromK1deDlg.Error)
       {
         loadFromK1deDlg.ShowDialog();
-        bool? nullable;
-        int num;
-        if (loadFromK1deDlg.DialogResult.GetValueOrDefault())
-        {
-          nullable = loadFromK1deDlg.DialogResult;
-          num = nullable.HasValue ? 1 : 0;
-        }
-        else
-          num = 0;
-        if (num == 0)
+        if (loadFromK1deDlg.DialogResult != true)
           return;
         if (Global.PublicGroupFileInfos.LoadNewNetFileInfo(loadFromK1deDlg.Url, loadFromK1deDlg.Filter))
         {
@@ -289,16 +271,7 @@ namespace Kalender1.Windows
       if (!loadFromK1deDlg.Error)
       {
         loadFromK1deDlg.ShowDialog();
-        bool? nullable;
-        int num;
-        if (loadFromK1deDlg.DialogResult.GetValueOrDefault())
-        {
-          nullable = loadFromK1deDlg.DialogResult;
-          num = nullable.HasValue ? 1 : 0;
-        }
-        else
-          num = 0;
-        if (num == 0)
+        if (loadFromK1deDlg.DialogResult != true)
           return;
         if (Global.PublicGroupFileInfos.LoadNewNetFileInfo(loadFromK1deDlg.Url, loadFromK1deDlg.Filter))
         {
@@ -324,16 +297,7 @@ namespace Kalender1.Windows
       if (!loadFromK1deDlg.Error)
       {
         loadFromK1deDlg.ShowDialog();
-        bool? nullable;
-        int num;
-        if (loadFromK1deDlg.DialogResult.GetValueOrDefault())
-        {
-          nullable = loadFromK1deDlg.DialogResult;
-          num = nullable.HasValue ? 1 : 0;
-        }
-        else
-          num = 0;
-        if (num == 0)
+        if (loadFromK1deDlg.DialogResult != true)
           return;
         if (Global.PublicGroupFileInfos.LoadNewNetFileInfo(loadFromK1deDlg.Url, loadFromK1deDlg.Filter))
         {
@@ -355,10 +319,10 @@ namespace Kalender1.Windows
 
     private void HandleLoadFromOutlookCalendarExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      Group pSelGroup = (Group) null;
+      Group pSelGroup = null;
       if (!this._menuControlPanelClick)
       {
-        GroupSelectorUC groupSelectorUc = (GroupSelectorUC) null;
+        GroupSelectorUC groupSelectorUc = null;
         if (e != null)
           groupSelectorUc = e.Source as GroupSelectorUC;
         if (groupSelectorUc != null)
@@ -404,10 +368,10 @@ namespace Kalender1.Windows
 
     private void HandleWriteToOutlookCalendarExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      Group pGroup = (Group) null;
+      Group pGroup = null;
       if (!this._menuControlPanelClick)
       {
-        GroupSelectorUC groupSelectorUc = (GroupSelectorUC) null;
+        GroupSelectorUC groupSelectorUc = null;
         if (e != null)
           groupSelectorUc = e.Source as GroupSelectorUC;
         if (groupSelectorUc != null)
@@ -460,7 +424,7 @@ namespace Kalender1.Windows
     private void HandleManagePublicGroupsCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo pFileInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo pFileInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       ManagePublicGroupsDlg managePublicGroupsDlg = new ManagePublicGroupsDlg(pFileInfo);
       managePublicGroupsDlg.ShowDialog();
       if (!managePublicGroupsDlg.DataChanged)
@@ -498,7 +462,7 @@ namespace Kalender1.Windows
     {
       e.CanExecute = false;
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       if (publGrFiInfo == null)
         return;
       e.CanExecute = Global.PublicGroupFileInfos.FileInfos.IndexOf(publGrFiInfo) > 0;
@@ -530,7 +494,7 @@ namespace Kalender1.Windows
     {
       e.CanExecute = false;
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       if (publGrFiInfo == null)
         return;
       e.CanExecute = Global.PublicGroupFileInfos.FileInfos.IndexOf(publGrFiInfo) < Global.PublicGroupFileInfos.Count - 1;
@@ -539,13 +503,12 @@ namespace Kalender1.Windows
     private void HandleGroupFilterCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       if (publGrFiInfo == null)
         return;
-      StringInputDlg stringInputDlg = new StringInputDlg(TG.get("CngFil_Titel"), TG.get("CngFil_FilterLabel", publGrFiInfo.DsplPathUrl), publGrFiInfo.Filter, (CheckActionEH) null, TG.get("OEGR_TT_Filter"));
+      StringInputDlg stringInputDlg = new StringInputDlg(TG.get("CngFil_Titel"), TG.get("CngFil_FilterLabel", publGrFiInfo.DsplPathUrl), publGrFiInfo.Filter, null, TG.get("OEGR_TT_Filter"));
       stringInputDlg.ShowDialog();
-      bool? dialogResult = stringInputDlg.DialogResult;
-      if (!(dialogResult.GetValueOrDefault() & dialogResult.HasValue))
+      if (stringInputDlg.DialogResult != true)
         return;
       publGrFiInfo.SetFilter(stringInputDlg.InputText);
       Global.PublicGroupFileInfos.SaveToXMLFile();
@@ -560,7 +523,7 @@ namespace Kalender1.Windows
     private void DeaktivatePubGroupsCmdEH(object sender, ExecutedRoutedEventArgs e)
     {
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       if (publGrFiInfo == null)
         return;
       if (publGrFiInfo.Status == PublicGroupFileInfo.StatusE.Aktiv)
@@ -574,7 +537,7 @@ namespace Kalender1.Windows
     private void DelFromListPubGroupsCmdEH(object sender, ExecutedRoutedEventArgs e)
     {
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? (PublicGroupFileInfo) null : groupSelectorUc.Group.PublGrFiInfo;
+      PublicGroupFileInfo publGrFiInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
       if (publGrFiInfo == null || MsgBoxes.Question(TG.get("Msg_QstGroupReallyRemoveFromStartlist", publGrFiInfo.GroupNameDisplayed), TG.get("Gen_BetterAsked")) == MessageBoxResult.No)
         return;
       Global.PublicGroupFileInfos.DeleteFileInfo(publGrFiInfo);
@@ -653,28 +616,28 @@ namespace Kalender1.Windows
     {
       if (this.grdMonthCals == null)
         return;
-      double num1 = this.grdMonthCals.ColumnDefinitions.Min<ColumnDefinition>((Func<ColumnDefinition, double>) (c => c.ActualWidth));
-      double num2 = this.grdMonthCals.ColumnDefinitions.Max<ColumnDefinition>((Func<ColumnDefinition, double>) (c => c.ActualWidth));
+      double num1 = this.grdMonthCals.ColumnDefinitions.Min(c => c.ActualWidth);
+      double num2 = this.grdMonthCals.ColumnDefinitions.Max(c => c.ActualWidth);
       e.CanExecute = num2 > num1;
     }
 
     private void HandleCopyCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      K1ClipBoard.Copy(this._selEntries, this._selectedCalRows.First<CalRowVM>().Date);
+      K1ClipBoard.Copy(this._selEntries, this._selectedCalRows.First().Date);
     }
 
     private void HandleCopyCmdCanExec(object sender, CanExecuteRoutedEventArgs args)
     {
       int num = 0;
       if (this._selEntries != null && this._selEntries.Count > 0)
-        num = this._selEntries.Select<Entry, Group>((Func<Entry, Group>) (e => e.Group)).Where<Group>((Func<Group, bool>) (g => g.IsWritable)).Count<Group>();
+        num = this._selEntries.Select(e => e.Group).Where(g => g.IsWritable).Count();
       args.CanExecute = num > 0;
     }
 
     private void HandleCutCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      int num = this._selEntries.Where<Entry>((Func<Entry, bool>) (en => en.Group.IsWritable)).Count<Entry>();
-      K1ClipBoard.Copy(this._selEntries, this._selectedCalRows.First<CalRowVM>().Date);
+      int num = this._selEntries.Where(en => en.Group.IsWritable).Count();
+      K1ClipBoard.Copy(this._selEntries, this._selectedCalRows.First().Date);
       foreach (CalRowVM selectedCalRow in this._selectedCalRows)
       {
         foreach (Entry entry in selectedCalRow.Entries)
