@@ -319,18 +319,18 @@ namespace Kalender1.Windows
 
     private void HandleLoadFromOutlookCalendarExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      Group pSelGroup = null;
+      Group selGroup = null;
       if (!this._menuControlPanelClick)
       {
         GroupSelectorUC groupSelectorUc = null;
         if (e != null)
           groupSelectorUc = e.Source as GroupSelectorUC;
         if (groupSelectorUc != null)
-          pSelGroup = this._calEntryData[(int) groupSelectorUc.Tag];
+          selGroup = this._calEntryData[(int) groupSelectorUc.Tag];
       }
       else
         this._menuControlPanelClick = false;
-      LoadFromOutlookCalendarDlg fromOutlookCalendarDlg = new LoadFromOutlookCalendarDlg(Global.BasicSetup, pSelGroup);
+      LoadFromOutlookCalendarDlg fromOutlookCalendarDlg = new LoadFromOutlookCalendarDlg(Global.BasicSetup, selGroup);
       fromOutlookCalendarDlg.ShowDialog();
       if (fromOutlookCalendarDlg.DataChanged)
       {
@@ -368,21 +368,21 @@ namespace Kalender1.Windows
 
     private void HandleWriteToOutlookCalendarExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      Group pGroup = null;
+      Group group = null;
       if (!this._menuControlPanelClick)
       {
         GroupSelectorUC groupSelectorUc = null;
         if (e != null)
           groupSelectorUc = e.Source as GroupSelectorUC;
         if (groupSelectorUc != null)
-          pGroup = this._calEntryData[(int) groupSelectorUc.Tag];
+          group = this._calEntryData[(int) groupSelectorUc.Tag];
       }
       else
       {
         this._menuControlPanelClick = false;
         if (this._lastSelectedGroup != null)
         {
-          pGroup = this._lastSelectedGroup;
+          group = this._lastSelectedGroup;
         }
         else
         {
@@ -390,16 +390,16 @@ namespace Kalender1.Windows
           return;
         }
       }
-      if (pGroup.Entries.Length == 0)
+      if (group.Entries.Length == 0)
       {
         MsgBoxes.Warning(TG.get("Msg_EmptyGroup"));
       }
       else
       {
-        if (MsgBoxes.Question(TG.get("Msg_GroupXReallyExportToOL", pGroup.Name)) != MessageBoxResult.Yes)
+        if (MsgBoxes.Question(TG.get("Msg_GroupXReallyExportToOL", group.Name)) != MessageBoxResult.Yes)
           return;
-        if (this._calEntryData.ExportGroupToOutLook(pGroup))
-          MsgBoxes.Info(TG.get("Msg_GroupXExportedToOutlook", pGroup.Name));
+        if (this._calEntryData.ExportGroupToOutLook(group))
+          MsgBoxes.Info(TG.get("Msg_GroupXExportedToOutlook", group.Name));
         else
           MsgBoxes.Error(this._calEntryData.ErrorText);
       }
@@ -424,8 +424,8 @@ namespace Kalender1.Windows
     private void HandleManagePublicGroupsCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       GroupSelectorUC groupSelectorUc = e.Source as GroupSelectorUC;
-      PublicGroupFileInfo pFileInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
-      ManagePublicGroupsDlg managePublicGroupsDlg = new ManagePublicGroupsDlg(pFileInfo);
+      PublicGroupFileInfo fileInfo = groupSelectorUc == null ? null : groupSelectorUc.Group.PublGrFiInfo;
+      ManagePublicGroupsDlg managePublicGroupsDlg = new ManagePublicGroupsDlg(fileInfo);
       managePublicGroupsDlg.ShowDialog();
       if (!managePublicGroupsDlg.DataChanged)
         return;
@@ -616,9 +616,9 @@ namespace Kalender1.Windows
     {
       if (this.grdMonthCals == null)
         return;
-      double num1 = this.grdMonthCals.ColumnDefinitions.Min(c => c.ActualWidth);
-      double num2 = this.grdMonthCals.ColumnDefinitions.Max(c => c.ActualWidth);
-      e.CanExecute = num2 > num1;
+      double minWidth = this.grdMonthCals.ColumnDefinitions.Min(c => c.ActualWidth);
+      double maxWidth = this.grdMonthCals.ColumnDefinitions.Max(c => c.ActualWidth);
+      e.CanExecute = maxWidth > minWidth;
     }
 
     private void HandleCopyCmdExecuted(object sender, ExecutedRoutedEventArgs e)
