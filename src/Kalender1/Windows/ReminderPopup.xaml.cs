@@ -314,12 +314,12 @@ namespace Kalender1.Windows
         SolidColorBrush fgColor =
           (pAlarmEntry.IsBirthday) ? Brushes.Green : Brushes.Navy;
 
-        _tbl1 = new TextBlock0();
+        _tbl1 = new EntryTextBlock();
         _tbl1.Text = pAlarmEntry.Text1;
         _tbl1.Foreground = fgColor;
 
 
-        _tbl2 = new TextBlock0();
+        _tbl2 = new EntryTextBlock();
         _tbl2.Foreground = fgColor;
         _tbl2.Text = pAlarmEntry.Text2;
 
@@ -385,9 +385,9 @@ namespace Kalender1.Windows
       }
     }
 
-    class TextBlock0 : TextBlock
+    class EntryTextBlock : TextBlock
     {
-      public TextBlock0()
+      public EntryTextBlock()
       {
         FontSize = 20;
         FontStyle = FontStyles.Italic;
