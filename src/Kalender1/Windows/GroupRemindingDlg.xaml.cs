@@ -39,7 +39,7 @@ namespace Kalender1.Windows
             int groupAlarmLevel = !_group.IsPublic ? _group.AlarmLevel : _group.PublGrFiInfo.AlarmLevel;
             rbnNoAlarming.IsChecked = (groupAlarmLevel == 
                                        Reminding.LevelNever);
-            rbnDoAlarmimg.IsChecked = (groupAlarmLevel >
+            rbnDoAlarming.IsChecked = (groupAlarmLevel >
                                        Reminding.LevelNotSet);
             TextCntDaysBefore = groupAlarmLevel >= 0 ? groupAlarmLevel.ToString() : string.Empty;
             if (!pGroup.IsPublic)
@@ -68,7 +68,7 @@ namespace Kalender1.Windows
             }
         }
 
-        private void btnCancel_Click_1(object sender, System.Windows.RoutedEventArgs e)
+        private void btnCancel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             this.Close();
         }
@@ -76,7 +76,7 @@ namespace Kalender1.Windows
         private void rbnDoReminding_Click(object sender, System.Windows.RoutedEventArgs e)
         {
             btnSave.IsEnabled = true;
-            if (rbnDoAlarmimg.IsChecked.Value)
+            if (rbnDoAlarming.IsChecked.Value)
             {
                 tbxCntDaysBefore.SelectAll();
                 tbxCntDaysBefore.Focus();
@@ -90,7 +90,7 @@ namespace Kalender1.Windows
 
         private void tbxCntDaysBefore_GotFocus(object sender, System.Windows.RoutedEventArgs e)
         {
-            rbnDoAlarmimg.IsChecked = true;
+            rbnDoAlarming.IsChecked = true;
             btnSave.IsEnabled = true;
         }
 
