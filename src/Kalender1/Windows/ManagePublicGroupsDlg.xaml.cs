@@ -23,7 +23,7 @@ namespace Kalender1.Windows
 
     public ManagePublicGroupsDlg( PublicGroupFileInfo pPgfi )
     {
-      this.CommandBindings.Add( new CommandBinding( ApplicationCommands.Open, AkticeDeactiveCmdH, AkticeDeactiveCanExec ) );
+      this.CommandBindings.Add( new CommandBinding( ApplicationCommands.Open, ActivateDeactivateCmdH, ActivateDeactivateCanExec ) );
 
       ApplicationCommands.Delete.InputGestures.Add( new KeyGesture( Key.Delete ) );
       this.CommandBindings.Add( new CommandBinding( ApplicationCommands.Delete, DeleteFromListCmdH, DeleteFromListCanExec ) );
@@ -36,18 +36,18 @@ namespace Kalender1.Windows
       InitializeComponent();
       this.MaxHeight = SystemParameters.PrimaryScreenHeight * 90.0 / 100.0;
 
-      lvwPublicGroupFieInfos.ItemsSource = Global.PublicGroupFileInfos.FileInfos;
+      lvwPublicGroupFileInfos.ItemsSource = Global.PublicGroupFileInfos.FileInfos;
       _cvw = (System.Windows.Data.CollectionView)System.Windows.Data.CollectionViewSource.GetDefaultView( Global.PublicGroupFileInfos.FileInfos );
-      lvwPublicGroupFieInfos.SelectionMode = SelectionMode.Single;
-      if( lvwPublicGroupFieInfos.Items.Count > 0 )
+      lvwPublicGroupFileInfos.SelectionMode = SelectionMode.Single;
+      if( lvwPublicGroupFileInfos.Items.Count > 0 )
       {
         if( pPgfi != null )
         {
-          lvwPublicGroupFieInfos.SelectedItem = pPgfi;
+          lvwPublicGroupFileInfos.SelectedItem = pPgfi;
         }
         else
         {
-          lvwPublicGroupFieInfos.SelectedIndex = 0;
+          lvwPublicGroupFileInfos.SelectedIndex = 0;
         }
       }
       _dataChanged = false;
@@ -61,7 +61,7 @@ namespace Kalender1.Windows
     #region Kommandos
 
     #region Activate/Deactivate
-    private void AkticeDeactiveCmdH( object sender, ExecutedRoutedEventArgs e )
+    private void ActivateDeactivateCmdH( object sender, ExecutedRoutedEventArgs e )
     {
       if( _pgfi.Status == PublicGroupFileInfo.StatusE.Aktiv )
       {
@@ -77,9 +77,9 @@ namespace Kalender1.Windows
       PropChanged( "BtnAcDeacTooltip" );
     }
 
-    private void AkticeDeactiveCanExec( object sender, CanExecuteRoutedEventArgs e )
+    private void ActivateDeactivateCanExec( object sender, CanExecuteRoutedEventArgs e )
     {
-      e.CanExecute = ( lvwPublicGroupFieInfos != null && lvwPublicGroupFieInfos.SelectedIndex >= 0 );
+      e.CanExecute = ( lvwPublicGroupFileInfos != null && lvwPublicGroupFileInfos.SelectedIndex >= 0 );
     }
     #endregion
 
@@ -87,7 +87,7 @@ namespace Kalender1.Windows
     #region Delete From List
     private void DeleteFromListCmdH( object sender, ExecutedRoutedEventArgs e )
     {
-      int pos = lvwPublicGroupFieInfos.SelectedIndex;
+      int pos = lvwPublicGroupFileInfos.SelectedIndex;
       if( pos < 0 )
         return;
 
@@ -106,7 +106,7 @@ namespace Kalender1.Windows
 
     private void DeleteFromListCanExec( object sender, CanExecuteRoutedEventArgs e )
     {
-      e.CanExecute = ( lvwPublicGroupFieInfos != null && lvwPublicGroupFieInfos.SelectedIndex >= 0 );
+      e.CanExecute = ( lvwPublicGroupFileInfos != null && lvwPublicGroupFileInfos.SelectedIndex >= 0 );
     }
     #endregion
 
@@ -114,10 +114,10 @@ namespace Kalender1.Windows
     #region Delete From Disk
     private void DeletePhysCmdH( object sender, ExecutedRoutedEventArgs e )
     {
-      if( lvwPublicGroupFieInfos == null )
+      if( lvwPublicGroupFileInfos == null )
         return;
 
-      PublicGroupFileInfo pgfi = lvwPublicGroupFieInfos.SelectedItem as PublicGroupFileInfo;
+      PublicGroupFileInfo pgfi = lvwPublicGroupFileInfos.SelectedItem as PublicGroupFileInfo;
       if( pgfi == null )
         return;
       if( pgfi.IsOwn && !pgfi.IsInternetFile )
@@ -132,7 +132,7 @@ namespace Kalender1.Windows
             _cvw.Refresh();
             PropChanged( "BtnAcceptEnabled" );
 
-            int pos = lvwPublicGroupFieInfos.SelectedIndex;
+            int pos = lvwPublicGroupFileInfos.SelectedIndex;
             if( pos < 0 )
               return;
 
@@ -158,10 +158,10 @@ namespace Kalender1.Windows
 
     private void DeletePhysCanExec( object sender, CanExecuteRoutedEventArgs e )
     {
-      if( lvwPublicGroupFieInfos == null )
+      if( lvwPublicGroupFileInfos == null )
         return;
 
-      PublicGroupFileInfo pgfi = lvwPublicGroupFieInfos.SelectedItem as PublicGroupFileInfo;
+      PublicGroupFileInfo pgfi = lvwPublicGroupFileInfos.SelectedItem as PublicGroupFileInfo;
       if( pgfi == null )
         return;
 
@@ -193,7 +193,7 @@ namespace Kalender1.Windows
 
     private void FilterCanExec( object sender, CanExecuteRoutedEventArgs e )
     {
-      e.CanExecute = ( lvwPublicGroupFieInfos != null && lvwPublicGroupFieInfos.SelectedIndex >= 0 );
+      e.CanExecute = ( lvwPublicGroupFileInfos != null && lvwPublicGroupFileInfos.SelectedIndex >= 0 );
     }
     #endregion
 
@@ -222,12 +222,12 @@ namespace Kalender1.Windows
 
     private void btnUp_Click( object sender, RoutedEventArgs e )
     {
-      int pos = lvwPublicGroupFieInfos.SelectedIndex;
+      int pos = lvwPublicGroupFileInfos.SelectedIndex;
       if( pos > 0 )
       {
         Global.PublicGroupFileInfos.FileInfos.Reverse( pos - 1, 2 );
-        lvwPublicGroupFieInfos.SelectedIndex = pos - 1;
-        lvwPublicGroupFieInfos_SelectionChanged( null, null );
+        lvwPublicGroupFileInfos.SelectedIndex = pos - 1;
+        lvwPublicGroupFileInfos_SelectionChanged( null, null );
         _dataChanged = true;
         PropChanged( "BtnAcceptEnabled" );
         _cvw.Refresh();
@@ -236,35 +236,35 @@ namespace Kalender1.Windows
 
     private void btnDown_Click( object sender, RoutedEventArgs e )
     {
-      int pos = lvwPublicGroupFieInfos.SelectedIndex;
+      int pos = lvwPublicGroupFileInfos.SelectedIndex;
       if( pos >= 0 && pos < Global.PublicGroupFileInfos.FileInfos.Count - 1 )
       {
         Global.PublicGroupFileInfos.FileInfos.Reverse( pos, 2 );
-        lvwPublicGroupFieInfos.SelectedIndex = pos + 1;
-        lvwPublicGroupFieInfos_SelectionChanged( null, null );
+        lvwPublicGroupFileInfos.SelectedIndex = pos + 1;
+        lvwPublicGroupFileInfos_SelectionChanged( null, null );
         _dataChanged = true;
         PropChanged( "BtnAcceptEnabled" );
         _cvw.Refresh();
       }
     }
 
-    private void lvwPublicGroupFieInfos_MouseDoubleClick( object sender, MouseButtonEventArgs e )
+    private void lvwPublicGroupFileInfos_MouseDoubleClick( object sender, MouseButtonEventArgs e )
     {
-      if( lvwPublicGroupFieInfos.SelectedIndex >= 0 )
-        AkticeDeactiveCmdH( null, null );
+      if( lvwPublicGroupFileInfos.SelectedIndex >= 0 )
+        ActivateDeactivateCmdH( null, null );
     }
 
-    private void lvwPublicGroupFieInfos_SelectionChanged( object sender, SelectionChangedEventArgs e )
+    private void lvwPublicGroupFileInfos_SelectionChanged( object sender, SelectionChangedEventArgs e )
     {
-      int pos = lvwPublicGroupFieInfos.SelectedIndex;
+      int pos = lvwPublicGroupFileInfos.SelectedIndex;
       if( pos >= 0 )
       {
-        _pgfi = Global.PublicGroupFileInfos[lvwPublicGroupFieInfos.SelectedIndex];
+        _pgfi = Global.PublicGroupFileInfos[lvwPublicGroupFileInfos.SelectedIndex];
 
         btnUp.IsEnabled = btnDown.IsEnabled = true;
         if( pos == 0 )
           btnUp.IsEnabled = false;
-        if( pos == lvwPublicGroupFieInfos.Items.Count - 1 )
+        if( pos == lvwPublicGroupFileInfos.Items.Count - 1 )
           btnDown.IsEnabled = false;
 
         PropChanged( "BtnAcDeacText" );
@@ -275,9 +275,9 @@ namespace Kalender1.Windows
     private void SetBtnAcDeactivateContent()
     {
       if( _pgfi.Status == PublicGroupFileInfo.StatusE.Aktiv )
-        btnAcitvateDeactivate.Content = TG.get( "OEGR_DeactivateGroup" );
+        btnActivateDeactivate.Content = TG.get( "OEGR_DeactivateGroup" );
       else
-        btnAcitvateDeactivate.Content = TG.get( "OEGR_ActivateGroup" );
+        btnActivateDeactivate.Content = TG.get( "OEGR_ActivateGroup" );
     }
 
     #region PropertyChanged
