@@ -29,11 +29,11 @@ namespace Kalender1.Windows
         
         public string  Filter           { get; private set; }
 
-        public string  CategryString    { get; set; }
+        public string  CategoryString   { get; set; }
         
-        public Visibility CategoryVisbility { get; set; }
+        public Visibility CategoryVisibility { get; set; }
         
-        public Visibility FilterVisbility { get; set; }
+        public Visibility FilterVisibility { get; set; }
 
         public bool Error { get; private set; }
 
@@ -51,9 +51,9 @@ namespace Kalender1.Windows
             expFilter.IsExpanded = false;
 
             _firstCategory = pFirstCategory;
-            CategryString = _firstCategory;
-            CategoryVisbility = !string.IsNullOrEmpty(_firstCategory) ? Visibility.Visible : Visibility.Collapsed;
-            FilterVisbility = _firstCategory.ToLower().Contains(TG.get("LFRK1_TT_FilterHolidays")) ? Visibility.Collapsed : Visibility.Visible;
+            CategoryString = _firstCategory;
+            CategoryVisibility = !string.IsNullOrEmpty(_firstCategory) ? Visibility.Visible : Visibility.Collapsed;
+            FilterVisibility = _firstCategory.ToLower().Contains(TG.get("LFRK1_TT_FilterHolidays")) ? Visibility.Collapsed : Visibility.Visible;
 
             if (LoadKal1ContentFile())
             {
