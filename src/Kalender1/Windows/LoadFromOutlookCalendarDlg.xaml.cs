@@ -31,7 +31,7 @@ namespace Kalender1.Windows
 			{
 			InitializeComponent();
 			tbxAimGroupName.ToolTip = HelpTexts.OutlookDestGroupNameTTT;
-			tbxCaegories.ToolTip = HelpTexts.OutlookCategoriesTTT;
+			tbxCategories.ToolTip = HelpTexts.OutlookCategoriesTTT;
 			cbxPrivatesOnly.ToolTip = HelpTexts.OutlookPrivatesOnlyTTT;
 			cbxNoPrivates.ToolTip = HelpTexts.OutlookNoPrivatesTTT;
 			cbxBirthdaysOnly.ToolTip = HelpTexts.OutlookBirthdaysOnlyTTT;
@@ -46,7 +46,7 @@ namespace Kalender1.Windows
 
 		private void btnLoad_Click(object sender, RoutedEventArgs e)
 			{
-			if (GetMaskdate()) 
+			if (GetMaskData()) 
 				{
 				DoLoadFromOutlookCalendar = true;
 				DataChanged = !_setupWork.Equals(_setupOrig);
@@ -57,7 +57,7 @@ namespace Kalender1.Windows
 
 		private void btnSaveSettings_Click(object sender, RoutedEventArgs e)
 			{
-			if (GetMaskdate())
+			if (GetMaskData())
 				{
 				DataChanged = !_setupWork.Equals(_setupOrig);
 				if (DataChanged)
@@ -115,7 +115,7 @@ namespace Kalender1.Windows
 
 		private void cbxLoadCal_Click(object sender, RoutedEventArgs e)
 			{
-			if (cbxLoadSubCals.IsChecked.Value) tbxLoadSubCalsFiler.IsEnabled = true; else tbxLoadSubCalsFiler.IsEnabled = false;
+			if (cbxLoadSubCals.IsChecked.Value) tbxLoadSubCalsFilter.IsEnabled = true; else tbxLoadSubCalsFilter.IsEnabled = false;
 			if (!cbxLoadMainCal.IsChecked.Value && !cbxLoadSubCals.IsChecked.Value)
 				btnSaveSettings.IsEnabled = btnLoad.IsEnabled = false;
 			else
@@ -131,8 +131,8 @@ namespace Kalender1.Windows
 			{
 			cbxLoadMainCal.IsChecked = _setupWork.OL_LoadMainCal;
 			cbxLoadSubCals.IsChecked = _setupWork.OL_LoadSubCals;
-			tbxLoadSubCalsFiler.Text = _setupWork.OL_SubCalsFilter;
-			tbxLoadSubCalsFiler.IsEnabled = cbxLoadSubCals.IsChecked.Value;
+			tbxLoadSubCalsFilter.Text = _setupWork.OL_SubCalsFilter;
+			tbxLoadSubCalsFilter.IsEnabled = cbxLoadSubCals.IsChecked.Value;
 
 			cbxLoadAtProgramStart.IsChecked = _setupWork.OL_LoadAtProgramStart;
 			tbxDaysBack.Text = _setupWork.OL_DaysBack.ToString();
@@ -143,14 +143,14 @@ namespace Kalender1.Windows
 			cbxNoBirthdays.IsChecked = _setupWork.OL_NoBirthdays;
 			cbxPrivatesOnly.IsChecked = _setupWork.OL_PrivateOnly;
 			cbxNoPrivates.IsChecked = _setupWork.OL_NoPivates;
-			tbxCaegories.Text = _setupWork.OL_Categories;
+			tbxCategories.Text = _setupWork.OL_Categories;
 			}
 
-		private bool GetMaskdate()
+		private bool GetMaskData()
 			{
 			_setupWork.OL_LoadMainCal = (bool)cbxLoadMainCal.IsChecked;
 			_setupWork.OL_LoadSubCals = (bool)cbxLoadSubCals.IsChecked;
-			_setupWork.OL_SubCalsFilter = tbxLoadSubCalsFiler.Text;
+			_setupWork.OL_SubCalsFilter = tbxLoadSubCalsFilter.Text;
 
 			_setupWork.OL_DaysBack = PrivoVan.Util.TextBoxToInt(tbxDaysBack, 0, 365);
 			if (_setupWork.OL_DaysBack == int.MinValue) return false;
@@ -168,7 +168,7 @@ namespace Kalender1.Windows
 			_setupWork.OL_NoBirthdays = (bool)cbxNoBirthdays.IsChecked;
 			_setupWork.OL_PrivateOnly = (bool)cbxPrivatesOnly.IsChecked;
 			_setupWork.OL_NoPivates = (bool)cbxNoPrivates.IsChecked;
-			_setupWork.OL_Categories = tbxCaegories.Text;
+			_setupWork.OL_Categories = tbxCategories.Text;
 
 
 			// Test auf Existenz des gesetzten Zeilgruppennamens und ob es sich um eine passende Zielgruppe handelt
