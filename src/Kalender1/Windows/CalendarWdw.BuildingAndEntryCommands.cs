@@ -79,7 +79,7 @@ namespace Kalender1.Windows
                     group.IsSelected = false;
             }
             _selGroups = _allGroups.Where(g => g.IsSelected).ToList();
-            _monthUCMinWith = DotsPerInch;
+            _monthUCMinWidth = DotsPerInch;
 
             CreateViewRbns();
             CreateMonthCalUCs(_calTimParams.CntMonth);
@@ -107,7 +107,7 @@ namespace Kalender1.Windows
             grdMonthCals.ColumnDefinitions.Clear();
             _monthCalDats = new MonthCalDataVM[pCntMonth];
             _monthCalUCs = new MonthCalendarUC[pCntMonth];
-            _equalMonthUCWith = GetEqualMonthWidth(ActualWidth > 0 ? ActualWidth : _standardWidth);
+            _equalMonthUCWidth = GetEqualMonthWidth(ActualWidth > 0 ? ActualWidth : _standardWidth);
             CalendarTimeParams timParams = _calTimParams;
             for (int i = 0; i < pCntMonth; i++)
             {
@@ -121,8 +121,8 @@ namespace Kalender1.Windows
                     CursorHorVertMove = MonthCalCursorMove,
                     DragNDropStart = MonthCalDragNDropStart
                 };
-                double width = _differentColWidthMode && i < _calUserSetup.ColumnWidths.Length && _calUserSetup.ColumnWidths[i] > 0 ? _calUserSetup.ColumnWidths[i] : _equalMonthUCWith;
-                grdMonthCals.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(width), MinWidth = _monthUCMinWith });
+                double width = _differentColWidthMode && i < _calUserSetup.ColumnWidths.Length && _calUserSetup.ColumnWidths[i] > 0 ? _calUserSetup.ColumnWidths[i] : _equalMonthUCWidth;
+                grdMonthCals.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(width), MinWidth = _monthUCMinWidth });
                 Grid.SetColumn(_monthCalUCs[i], i);
                 grdMonthCals.Children.Add(_monthCalUCs[i]);
                 if (i < pCntMonth - 1)
@@ -241,7 +241,7 @@ namespace Kalender1.Windows
 
         private double GetEqualMonthWidth(double pWindowWidth)
         {
-            return Math.Max(_monthUCMinWith, (pWindowWidth - 2 * WINDOW_FRAME_WIDTH - SystemParameters.VerticalScrollBarWidth) / Math.Max(1, _monthCalUCs.Length));
+            return Math.Max(_monthUCMinWidth, (pWindowWidth - 2 * WINDOW_FRAME_WIDTH - SystemParameters.VerticalScrollBarWidth) / Math.Max(1, _monthCalUCs.Length));
         }
 
         // Uhrzeit alle pCycleSec Sekunden, alle AUTOUPDATE_CYCLES neu einlesen, wenn die Eintragsdatei von außen geändert wurde

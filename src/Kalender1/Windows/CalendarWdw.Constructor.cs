@@ -118,7 +118,7 @@ namespace Kalender1.Windows
             // Deleting and publishing a private group share HandleDeleteGroupCanExecute in their
             // bindings, so whatever disables deleting also disables publishing.
             _deletePrivGroup = new RoutedUICommand(TG.get("Cmd_DeleteGroup"), "DeleteGroup", typeof(CalendarWdw));
-            _publsihGroup = new RoutedUICommand(TG.get("Cmd_PublishGroup"), "PublishGroup", typeof(CalendarWdw));
+            _publishGroup = new RoutedUICommand(TG.get("Cmd_PublishGroup"), "PublishGroup", typeof(CalendarWdw));
             _movePrivGroupToLeft = new RoutedUICommand(TG.get("Cmd_ShiftGroupToLeft"), "MoveGroupToLeft", typeof(CalendarWdw));
             _movePrivGroupToRight = new RoutedUICommand(TG.get("Cmd_ShiftGroupToRight"), "MoveGroupToRight", typeof(CalendarWdw));
 
@@ -371,7 +371,7 @@ namespace Kalender1.Windows
             this.CommandBindings.Add(new CommandBinding(_renameGroupCmd, HandleRenameGroupExecuted));
             this.CommandBindings.Add(new CommandBinding(_groupAlarming, HandleGroupAlarmingExecuted));
             this.CommandBindings.Add(new CommandBinding(_deletePrivGroup, HandleDeleteGroupExecuted, HandleDeleteGroupCanExecute));
-            this.CommandBindings.Add(new CommandBinding(_publsihGroup, HandlePublishGroupExecuted, HandleDeleteGroupCanExecute));
+            this.CommandBindings.Add(new CommandBinding(_publishGroup, HandlePublishGroupExecuted, HandleDeleteGroupCanExecute));
             this.CommandBindings.Add(new CommandBinding(_movePrivGroupToLeft, HandleMovePrivGroupToLeftExecuted, HandleMovePrivGroupToLeftCanExecute));
             this.CommandBindings.Add(new CommandBinding(_movePrivGroupToRight, HandleMovePrivGroupToRightExecuted, HandleMovePrivGroupToRightCanExecute));
 

@@ -605,9 +605,9 @@ namespace Kalender1.Windows
 
     private void HandleNormalizeColWidthsCmd(object sender, ExecutedRoutedEventArgs e)
     {
-      this._equalMonthUCWith = this.GetEqualMonthWidth(this.ActualWidth);
+      this._equalMonthUCWidth = this.GetEqualMonthWidth(this.ActualWidth);
       foreach (ColumnDefinition columnDefinition in this.grdMonthCals.ColumnDefinitions)
-        columnDefinition.Width = new GridLength(this._equalMonthUCWith, GridUnitType.Pixel);
+        columnDefinition.Width = new GridLength(this._equalMonthUCWidth, GridUnitType.Pixel);
       this._calUserSetup.ResetColumnWidths();
       this._differentColWidthMode = false;
     }

@@ -60,9 +60,9 @@ namespace Kalender1.Windows
         private CalendarTimeParams _calTimParams;           // The crnt time parameters: Year, month
         private CalendarTimeParams _HomeCal;              // "Home" time parameters
 
-        private double _equalMonthUCWith;                 // width of all equally wide MonthCalUCs
+        private double _equalMonthUCWidth;                // width of all equally wide MonthCalUCs
 
-        private double _monthUCMinWith;                   // Min width of MonthCalUC
+        private double _monthUCMinWidth;                  // Min width of MonthCalUC
         private double _colWidthAtLastDragStart;          // For undo in case of cancel
 
         public static CalendarWdw Current;
@@ -114,7 +114,7 @@ namespace Kalender1.Windows
         (r.Current.Res("Str0178"), "GroupAlarming", typeof(CalendarWdw));
         private static RoutedUICommand _deletePrivGroup = new RoutedUICommand
         (r.Current.Res("Str0179"), "DeletePrivGroup", typeof(CalendarWdw));
-        private static RoutedUICommand _publsihGroup = new RoutedUICommand
+        private static RoutedUICommand _publishGroup = new RoutedUICommand
         (r.Current.Res("mniPublishGroupFile"), "PublishGroup", typeof(CalendarWdw));
         private static RoutedUICommand _movePrivGroupToLeft = new RoutedUICommand
         (r.Current.Res("mniMakePrivGroupLeft"), "MovePrivGroupToLeft", typeof(CalendarWdw));
@@ -270,7 +270,7 @@ namespace Kalender1.Windows
         public static RoutedUICommand RenameGroup { get { return _renameGroupCmd; } }
         public static RoutedUICommand GroupAlarming { get { return _groupAlarming; } }
         public static RoutedUICommand DeletePrivGroup { get { return _deletePrivGroup; } }
-        public static RoutedUICommand PublishGroup { get { return _publsihGroup; } }
+        public static RoutedUICommand PublishGroup { get { return _publishGroup; } }
         public static RoutedUICommand MovePrivGroupToLeft { get { return _movePrivGroupToLeft; } }
         public static RoutedUICommand MovePrivGroupToRight { get { return _movePrivGroupToRight; } }
         public static RoutedUICommand MarkAllEntriesOfGroupTM0 { get { return _markAllEntriesOfGroupTM0; } }
@@ -308,7 +308,7 @@ namespace Kalender1.Windows
         public static RoutedUICommand NewShortTermEntryReminder { get { return _newShortTermEntryReminder; } }
         public static RoutedUICommand ManageRemindersCmd { get { return _manageRemindersCmd; } }
         public static RoutedUICommand LanguageSetupCmd { get { return _languageSetupCmd; } }
-        public static RoutedUICommand CalendarOptionssCmd { get { return _calendarOptionsCmd; } }
+        public static RoutedUICommand CalendarOptionsCmd { get { return _calendarOptionsCmd; } }
         public static RoutedUICommand ColorSetupCmd { get { return _colorSetupCmd; } }
         public static RoutedUICommand CheckVersionCmd { get { return _checkVersionCmd; } }
         public static RoutedUICommand RefreshCalendar { get { return _refreshCalendarCmd; } }
