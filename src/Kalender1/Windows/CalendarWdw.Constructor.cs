@@ -443,7 +443,7 @@ namespace Kalender1.Windows
 
             // Started only after the calendar is built, so the timer's handler runs against a
             // finished window.
-            this.InitNStartTimer(5);
+            this.InitNStartTimer(CLOCK_CYCLE_SEC);
 
             //Globale Ref setzen
             CalendarWdw.Current = this;

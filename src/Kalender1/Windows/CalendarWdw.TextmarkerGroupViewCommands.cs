@@ -480,7 +480,7 @@ namespace Kalender1.Windows
           Global.ViewSetups.AddAtPos(index, newViewName, hx, PrintCalendarDlg.PrintUserSettings != null ? 
             PrintCalendarDlg.PrintUserSettings : PrintUserSettings.LoadFromXML());
           CreateCalendarWdw(null, null); // re-read all from the start
-          RadioButton rbnTemp = stpViews.Children[5 + index] as RadioButton;
+          RadioButton rbnTemp = stpViews.Children[ViewSetups.CntOfStandardViews + index] as RadioButton;
           if (rbnTemp != null)
             rbnTemp.IsChecked = true;
         }
