@@ -565,7 +565,7 @@ namespace Kalender1
 
 
             NewGroupDlg win = new NewGroupDlg(_calEntryData, _selectedGroup,
-                        (Group.Kinds)(_selectedGroup != null ? _selectedGroup.Kind : Group.Kinds.Termin));
+                        _selectedGroup != null ? _selectedGroup.Kind : Group.Kinds.Termin);
             win.ShowDialog();
             if (win.Group != null) {
                 UpdateWindow(-1);

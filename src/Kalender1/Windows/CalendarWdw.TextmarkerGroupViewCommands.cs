@@ -755,7 +755,7 @@ namespace Kalender1.Windows
     private void HandleNewGroupExecuted(object sender, ExecutedRoutedEventArgs e)
     {
       var callingGroup = GetPrivateGroupToTreat(e);
-      var newKind = (Group.Kinds)(callingGroup != null ? callingGroup.Kind : Group.Kinds.Termin);
+      var newKind = callingGroup != null ? callingGroup.Kind : Group.Kinds.Termin;
       NewGroupExecuted(callingGroup, newKind);
     }
 

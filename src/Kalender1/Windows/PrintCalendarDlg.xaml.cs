@@ -61,7 +61,7 @@ namespace Kalender1.Windows
 
       if (String.IsNullOrEmpty(MarginStr))
       {
-        MarginStr = ((int)5).ToString();
+        MarginStr = 5.ToString();
       }
 
       // IconInfos
@@ -227,8 +227,8 @@ namespace Kalender1.Windows
         }
         if (!finished)
           _errorStr = TG.get("Print_msg_MarginLimits",
-            ((int)0).ToString(),
-            ((int)40).ToString());
+            0.ToString(),
+            40.ToString());
         else
         {
           if (mgs[1] < 0)
