@@ -35,13 +35,13 @@ namespace Kalender1.Dialogs
         private static RoutedUICommand _searchGroupsCmd;
         public static RoutedUICommand SearchGroupsCmd { get { return _searchGroupsCmd; } }
 
-        public SearchStartDlg(Searcher.SearchRange pSearchRAnge)
+        public SearchStartDlg(Searcher.SearchRange pSearchRange)
         {
             _searchGroupsCmd = new RoutedUICommand(TG.get("Gen_Group"), "SearchGroup", typeof(SearchStartDlg));
             _searchGroupsCmd.InputGestures.Add(new KeyGesture(Key.Enter, ModifierKeys.Control));
             this.CommandBindings.Add(new CommandBinding(_searchGroupsCmd, HandleSearchGroupsCmd));
 
-            _searchRange = pSearchRAnge;
+            _searchRange = pSearchRange;
 
             InitializeComponent();
 

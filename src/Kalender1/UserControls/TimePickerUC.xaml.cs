@@ -24,7 +24,7 @@ namespace Kalender1.UserControls {
             for (int i = 0; i < 96; i++) {
 
                 _timeSpans.Add(ts);
-                _lbis.Add(TiemSpanToLbi(ts));
+                _lbis.Add(TimeSpanToLbi(ts));
                 ts=ts.Add(delta);
 
             }
@@ -35,7 +35,7 @@ namespace Kalender1.UserControls {
 
         }
 
-        ListBoxItem TiemSpanToLbi(TimeSpan pTs) {
+        ListBoxItem TimeSpanToLbi(TimeSpan pTs) {
             return new ListBoxItem() { Content = Util.TimeSpanString(pTs) };
         }
 

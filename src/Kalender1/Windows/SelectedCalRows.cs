@@ -30,10 +30,10 @@ namespace Kalender1.Windows
     /// <param name="addedRows"></param>
     /// <param name="removedRows"></param>
     /// <param name="pArrowKeyPressed"></param>
-    /// <param name="controlPresssed"></param>
+    /// <param name="controlPressed"></param>
     /// <param name="shiftPressed"></param>
     /// <param name="doneByUser"></param>
-    public delegate void CalRowsSelectedEH(int idx, List<CalRowVM> addedRows, List<CalRowVM> removedRows, Boolean pArrowKeyPressed, Boolean controlPresssed, Boolean shiftPressed, Boolean doneByUser);
+    public delegate void CalRowsSelectedEH(int idx, List<CalRowVM> addedRows, List<CalRowVM> removedRows, Boolean pArrowKeyPressed, Boolean controlPressed, Boolean shiftPressed, Boolean doneByUser);
 
     /// <summary>
     /// Callback for when an entry has been dropped onto a row
