@@ -178,9 +178,9 @@ namespace Kalender1.Windows
         /// </summary>
         public void DoRefreshCalendar()
         {
-            CalUserSetup hx = CreateCurrentUserSetup();
+            CalUserSetup calUserSetup = CreateCurrentUserSetup();
             _calEntryData.LoadEntries();
-            CreateCalendarWdw(_calEntryData.Groups, hx);
+            CreateCalendarWdw(_calEntryData.Groups, calUserSetup);
         }
 
         // Nach dem Blättern: Monatsspalten für die neuen Zeitparameter
@@ -584,11 +584,11 @@ namespace Kalender1.Windows
         {
             if (_calEntryData.DataChanged)
                 _calEntryData.WriteToEntryFile();
-            CalUserSetup hx = CreateCurrentUserSetup();
+            CalUserSetup calUserSetup = CreateCurrentUserSetup();
             _calEntryData.OpenEditor(true);
             if (!_calEntryData.EntryFileContentChanged()) return;
             _calEntryData.LoadEntries();
-            CreateCalendarWdw(_calEntryData.Groups, hx);
+            CreateCalendarWdw(_calEntryData.Groups, calUserSetup);
         }
 
         private void HandleOpenCalFileCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -602,10 +602,10 @@ namespace Kalender1.Windows
             if (!Global.GetSpecialPrivateEntryFilePath()) return;
             if (_calEntryData.DataChanged)
                 _calEntryData.WriteToEntryFile();
-            CalUserSetup hx = CreateCurrentUserSetup();
+            CalUserSetup calUserSetup = CreateCurrentUserSetup();
             if (!_calEntryData.GetPrivateEntryFile(Global.BasicSetup.SpecialEntryFilePath) || !_calEntryData.LoadEntries())
                 MsgBoxes.Error(_calEntryData.ErrorText);
-            CreateCalendarWdw(_calEntryData.Groups, hx);
+            CreateCalendarWdw(_calEntryData.Groups, calUserSetup);
         }
 
         private void HandleChangeCalFileCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -617,9 +617,9 @@ namespace Kalender1.Windows
         {
             GroupSelectorUC gsUc = e != null ? e.Source as GroupSelectorUC : null;
             Group group = gsUc != null ? gsUc.Group : _lastSelectedGroup != null ? _lastSelectedGroup : _selGroups.Count > 0 ? _selGroups[0] : _allGroups[0];
-            CalUserSetup hx = CreateCurrentUserSetup();
+            CalUserSetup calUserSetup = CreateCurrentUserSetup();
             new GroupTabsWdw(_calEntryData, group) { Owner = this }.ShowDialog();
-            CreateCalendarWdw(_calEntryData.Groups, hx);
+            CreateCalendarWdw(_calEntryData.Groups, calUserSetup);
         }
 
         private void HandleOpenGroupWdwCanExecute(object sender, CanExecuteRoutedEventArgs e)

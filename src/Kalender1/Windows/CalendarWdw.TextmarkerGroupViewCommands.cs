@@ -210,8 +210,8 @@ namespace Kalender1.Windows
       _lastSelectedGroup = treatGroup;
       _calEntryData.DeleteGroup(index);
       _allGroups.Remove(treatGroup);
-      var hx = CreateCurrentUserSetup();
-      CreateCalendarWdw(_allGroups, hx);
+      var calUserSetup = CreateCurrentUserSetup();
+      CreateCalendarWdw(_allGroups, calUserSetup);
     }
 
     private void HandlePublishGroupExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -253,9 +253,9 @@ namespace Kalender1.Windows
           MsgBoxes.Info(TG.get("Msg_GroupPublished", treatGroup.Name), TG.get("Gen_Info"));
         }
 
-        var hx = CreateCurrentUserSetup();
+        var calUserSetup = CreateCurrentUserSetup();
         _calEntryData.LoadEntries();           // reload all stuff entries/groups from source including the new public group
-        CreateCalendarWdw(_calEntryData.Groups, hx);
+        CreateCalendarWdw(_calEntryData.Groups, calUserSetup);
       }
     }
 
@@ -473,11 +473,11 @@ namespace Kalender1.Windows
           MsgBoxes.Warning(TG.get("Msg_View_NameAlreadyExisting", newViewName));
         else
         {
-          var hx = CreateCurrentUserSetup();
+          var calUserSetup = CreateCurrentUserSetup();
           // add next to the current view
           var views = Global.ViewSetups;
           var index = Math.Max(0, views.Names.IndexOf(tagName));  // Standard-Ansicht (Tag null): vor die gespeicherten
-          Global.ViewSetups.AddAtPos(index, newViewName, hx, PrintCalendarDlg.PrintUserSettings != null ? 
+          Global.ViewSetups.AddAtPos(index, newViewName, calUserSetup, PrintCalendarDlg.PrintUserSettings != null ? 
             PrintCalendarDlg.PrintUserSettings : PrintUserSettings.LoadFromXML());
           CreateCalendarWdw(null, null); // re-read all from the start
           RadioButton rbnTemp = stpViews.Children[ViewSetups.CntOfStandardViews + index] as RadioButton;
@@ -514,9 +514,9 @@ namespace Kalender1.Windows
         TG.get("Gen_BetterAsked"), null, null, "QuestionDoUpdateView") ==
         System.Windows.MessageBoxResult.No)
         return;
-      var hx = CreateCurrentUserSetup();
+      var calUserSetup = CreateCurrentUserSetup();
       Global.ViewSetups.AddOrUpdate(currentName,  // replaces the view or adds a new view to the end of the list
-        hx, PrintCalendarDlg.PrintUserSettings != null ? PrintCalendarDlg.PrintUserSettings : PrintUserSettings.LoadFromXML());
+        calUserSetup, PrintCalendarDlg.PrintUserSettings != null ? PrintCalendarDlg.PrintUserSettings : PrintUserSettings.LoadFromXML());
     }
 
     private void HandleDeleteViewExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -632,7 +632,7 @@ namespace Kalender1.Windows
         {
           if (dayView.InputConfirmed)
           {
-            var hx = CreateCurrentUserSetup(); 
+            var calUserSetup = CreateCurrentUserSetup(); 
             PropChanged("CurTextmarkerColor");
             DoUpdateCalendar();
             CreateGroupSelectorsUCs();
