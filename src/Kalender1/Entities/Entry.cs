@@ -98,7 +98,7 @@ namespace Kalender1.Entities {
             get {
                 if (IsBirthday) {
                     int age = DisplayYear - Date.Year;
-                    string prefix = CalRowVM.HideBdPrefixc ? string.Empty : Group.GroupSign + ": ";
+                    string prefix = CalRowVM.HideBdPrefix ? string.Empty : Group.GroupSign + ": ";
                     return prefix + Name.Trim() + (age > 0 ? " (" + age + ")" : string.Empty);
                 }
                 return (HasTime ? TimeStr + " " : string.Empty) + NameWithBeginEndPrefix.Trim();

@@ -178,9 +178,9 @@ namespace Kalender1.UserControls
         private void SetDropAim(CalRowVM pRow)
         {
             if (_dropAimRow == pRow) return;
-            if (_dropAimRow != null) _dropAimRow.IsPosibleDropAim = false;
+            if (_dropAimRow != null) _dropAimRow.IsPossibleDropAim = false;
             _dropAimRow = pRow;
-            if (_dropAimRow != null) _dropAimRow.IsPosibleDropAim = true;
+            if (_dropAimRow != null) _dropAimRow.IsPossibleDropAim = true;
         }
 
         #endregion

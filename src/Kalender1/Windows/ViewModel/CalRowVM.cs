@@ -193,7 +193,7 @@ namespace Kalender1.Windows.ViewModel
             {
             get { return this; }
             }
-        public bool IsPosibleDropAim
+        public bool IsPossibleDropAim
             {
             get { return _isPossibleDropAim; }
             set
@@ -203,7 +203,7 @@ namespace Kalender1.Windows.ViewModel
                 }
             }
         public static bool IsBigFont { get; set; }
-        public static bool HideBdPrefixc { get; set; }
+        public static bool HideBdPrefix { get; set; }
 
         public CalRowVM(DateTime pDt)
             {
