@@ -36,7 +36,7 @@ namespace Kalender1
         Group           _selectedGroup;
 
         ListBox _curLbx;
-        List<Entry>     _curEntrieList;
+        List<Entry>     _curEntryList;
 
         static LinearGradientBrush _listBoxLGB;
 
@@ -382,8 +382,8 @@ namespace Kalender1
             if (_selectedGroup == null) return;
 
             if (_selectedGroup != null && !_selectedGroup.EntriesLoaded) {
-                bool anwsr = _calEntryData.LateEntriesLoad(_selectedGroup);
-                if (anwsr) {
+                bool loaded = _calEntryData.LateEntriesLoad(_selectedGroup);
+                if (loaded) {
                     TabItem tab = (TabItem)tbcPanel.SelectedItem;
                     ListBox lbx = new ListBox();
                     lbx.Background = _listBoxLGB;
@@ -526,10 +526,10 @@ namespace Kalender1
             List<Entry> entryList = GetSelectedEntries();
 
             if (entryList.Count > 0) {
-                MessageBoxResult anws = MsgBoxes.Question(entryList.Count.ToString() + " "
+                MessageBoxResult answer = MsgBoxes.Question(entryList.Count.ToString() + " "
                                             + TG.get("Msg_QstReallyDelete", TG.get("Gen_Entries")), TG.get("Gen_BetterAsked"));
 
-                if (anws == MessageBoxResult.Yes) {
+                if (answer == MessageBoxResult.Yes) {
                     foreach (Entry _e in entryList) {
                         _calEntryData.RemoveEntry(_e);
                     }
@@ -579,9 +579,9 @@ namespace Kalender1
         private void HandleDeleteGroupExecuted(object sender, ExecutedRoutedEventArgs e) {
 
             Group _group = _calEntryData[tbcPanel.SelectedIndex];
-            string _anwsDetail = _group != null && _group.Entries.Length > 0 ? TG.get("Msg_inclusiveAllEntries") : "";
+            string _answerDetail = _group != null && _group.Entries.Length > 0 ? TG.get("Msg_inclusiveAllEntries") : "";
 
-            if (MsgBoxes.Question(TG.get("Msg_QstReallyDeleteGroup", _group.Name,_anwsDetail), TG.get("Gen_BetterAsked"))
+            if (MsgBoxes.Question(TG.get("Msg_QstReallyDeleteGroup", _group.Name,_answerDetail), TG.get("Gen_BetterAsked"))
                                     != MessageBoxResult.Yes) return;
 
             _calEntryData.DeleteGroup(tbcPanel.SelectedIndex);
@@ -623,23 +623,23 @@ namespace Kalender1
                 _dlgSearchStart.ShowDialog();
             }
             if (_dlgSearchStart.DoSearch) {
-                if (_curEntrieList == null)
-                    _curEntrieList = new List<Entry>();
+                if (_curEntryList == null)
+                    _curEntryList = new List<Entry>();
                 else
-                    _curEntrieList.Clear();
+                    _curEntryList.Clear();
 
                 int startIdx = _curLbx.SelectedIndex >= 0 ? _curLbx.SelectedIndex : 0;
                 int idx = startIdx;
                 bool atEnd = false;
                 while (!atEnd) {
-                    _curEntrieList.Add(((DisplayEntry)((ListBoxItem)_curLbx.Items[idx]).Tag).Entry);
+                    _curEntryList.Add(((DisplayEntry)((ListBoxItem)_curLbx.Items[idx]).Tag).Entry);
                     idx++;
                     if (idx == _curLbx.Items.Count)
                         idx = 0;
                     atEnd = idx == startIdx;
                 }
 
-                Searcher searcher = new Searcher(_dlgSearchStart.SearchText, _dlgSearchStart.OptionCaseSensitive, _dlgSearchStart.OptionCommentsToo, _curEntrieList);
+                Searcher searcher = new Searcher(_dlgSearchStart.SearchText, _dlgSearchStart.OptionCaseSensitive, _dlgSearchStart.OptionCommentsToo, _curEntryList);
 
                 _matchingEntries = searcher.Search();
                 HighlightEntries(_matchingEntries, GroupTabsWdw.HighlightBrush);
@@ -738,7 +738,7 @@ namespace Kalender1
                 }
             }
         }
-        private void HighlightEntries(List<Entry> pEntryLis, Brush pHighlightBrush) {
+        private void HighlightEntries(List<Entry> pEntryList, Brush pHighlightBrush) {
             bool isInList = false;
             bool atEnd = false;
             int i = 0;
@@ -746,7 +746,7 @@ namespace Kalender1
             while (!atEnd) {
                 DisplayEntry de = ((ListBoxItem)_curLbx.Items[i]).Tag as DisplayEntry;
                 if (de != null) curEntry = de.Entry;
-                isInList = pEntryLis.Contains(curEntry);
+                isInList = pEntryList.Contains(curEntry);
                 if (isInList) {
                     ((ListBoxItem)_curLbx.Items[i]).Background = pHighlightBrush;
                 }
