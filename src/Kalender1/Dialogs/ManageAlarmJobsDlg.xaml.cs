@@ -47,7 +47,7 @@ namespace Kalender1.Dialogs
 			_cvw = (CollectionView)CollectionViewSource.GetDefaultView(_itemslist);
 
 			Data.Global.AlarmJobs = Data.AlarmJobs.LoadFromXMLFile();
-			InitNStartTime();
+			InitTimer();
 
 			FillList();
 		}
@@ -190,7 +190,7 @@ namespace Kalender1.Dialogs
 		{
 		}
 
-		private void InitNStartTime()
+		private void InitTimer()
 		{
 			_timer = new DispatcherTimer();
 			_timer.Interval = TimeSpan.FromMilliseconds(1000d);

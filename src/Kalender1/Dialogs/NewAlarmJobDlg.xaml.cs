@@ -286,7 +286,7 @@ namespace Kalender1.Dialogs
     private bool GetMaskData()
     {
       string sTxt = null;
-      DateTime dtFime = PrivoVan.Util.NowSec();
+      DateTime dtNow = PrivoVan.Util.NowSec();
       _errorStr = string.Empty;
 
       if (!string.IsNullOrEmpty(tbxText.Text)) {sTxt = tbxText.Text;}
@@ -309,9 +309,9 @@ namespace Kalender1.Dialogs
         }
         else if (_entry == null)                            // kein Termin vorgegeben, es handelt sich also um einen ToDo oder etwas anderes
         {
-          if (dtRemind < dtFime)                            // Datum war nicht ok, und nicht auf den naechsten Tag gesetzt
+          if (dtRemind < dtNow)                             // Datum war nicht ok, und nicht auf den naechsten Tag gesetzt
           {
-            if ((dtFime - dtRemind).TotalHours < 12)
+            if ((dtNow - dtRemind).TotalHours < 12)
             {
               MessageBoxResult rc = PrivoVan.MsgBoxes.Question(TG.get("AlarmJobNew_QstRemTomorrow"));
               if (rc != MessageBoxResult.Yes) {tbxRemindAt.SelectAll(); tbxRemindAt.Focus(); return false;}
@@ -324,7 +324,7 @@ namespace Kalender1.Dialogs
           if (_entry.HasTime && dtRemind > _entry.Date)     // Es handelt sich um einen Zeittermin, er soll nach dem Termin aufploppen: richtig gewählt
           {
           }
-          else if (dtRemind < dtFime)                       // der wunsch nach remind lag in der vergangenheit
+          else if (dtRemind < dtNow)                        // der wunsch nach remind lag in der vergangenheit
           {
             _errorStr = TG.get("AlarmJobNew_MsgTimeOver");
             tbxRemindAt.SelectAll();
@@ -343,7 +343,7 @@ namespace Kalender1.Dialogs
           tbxRemindIn.Focus();
           return false;
         }
-        dtRemind = dtFime + tsp;
+        dtRemind = dtNow + tsp;
         if (Global.OSisXP) dtRemind = dtRemind.DTMinute();
       }
       else if (rbnRemindBefore.IsChecked.Value)             // 'before' entry date
@@ -357,7 +357,7 @@ namespace Kalender1.Dialogs
           return false;
         }
         dtRemind = _entry.Date.DTMinute() - tsp;
-        if (dtRemind < dtFime)
+        if (dtRemind < dtNow)
         {
           _errorStr = TG.get("AlarmJobNew_MsgTimeOver");
           tbxRemindBefore.SelectAll();

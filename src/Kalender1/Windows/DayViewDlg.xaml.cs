@@ -321,10 +321,10 @@ namespace Kalender1.Windows
 
             if (editedEntry.IsBeginOfPeriod || editedEntry.IsEndOfPeriod)
             {
-               Entry pEntry = entryEl.PartnerEntry;
-               if (pEntry != null)
+               Entry partnerEntry = entryEl.PartnerEntry;
+               if (partnerEntry != null)
                {
-                  pEntry.Name = editedEntry.Name;
+                  partnerEntry.Name = editedEntry.Name;
                }
             }
             Global.AlarmJobs.ModifyEntryReminders(entryEl.ID, editedEntry.ID);
