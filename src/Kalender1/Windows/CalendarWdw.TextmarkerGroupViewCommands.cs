@@ -233,7 +233,7 @@ namespace Kalender1.Windows
 
       if (publGrDlg.Confirmed)
       { // user wants to save the group
-        var entryFile = new EntryFile(publGrDlg.SelectedPath, true, publGrDlg.WriteAccesForAll);
+        var entryFile = new EntryFile(publGrDlg.SelectedPath, true, publGrDlg.WriteAccessForAll);
         var result = entryFile.Write(treatGroup);  // save
         if (!result)
         { MsgBoxes.Error(entryFile.ErrorText);

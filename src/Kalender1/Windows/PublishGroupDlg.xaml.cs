@@ -23,9 +23,9 @@ namespace Kalender1.Windows
             get { return cbxDeletePrivateGroup.IsChecked.Value; }
         }
 
-        public bool WriteAccesForAll
+        public bool WriteAccessForAll
         {
-            get { return cbxWriteAccesForAll.IsChecked.Value; }
+            get { return cbxWriteAccessForAll.IsChecked.Value; }
         }
 
 
@@ -35,7 +35,7 @@ namespace Kalender1.Windows
 
             _groupName = pGroupName;
             tblLabel.Text = TG.get("PuGr_Path", _groupName);
-            cbxWriteAccesForAll.IsChecked = false;
+            cbxWriteAccessForAll.IsChecked = false;
             cbxDeletePrivateGroup.IsChecked = false;
             Confirmed = false;
             tbxPublishPath.Text = Path.Combine(Global.PublicGroupFileInfos.DefaultPublicFileDirectory,
@@ -43,7 +43,7 @@ namespace Kalender1.Windows
             SelectedPath = String.Empty;
         }
 
-        private void btncancel_Click(object sender, RoutedEventArgs e)
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
             Close();
         }
