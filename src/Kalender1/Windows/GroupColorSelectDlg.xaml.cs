@@ -124,11 +124,11 @@ namespace Kalender1.Windows
 
 		private void lbxTextmarkers_SelectionChanged(object sender, SelectionChangedEventArgs e)
 		{
-			Consts.TM tmArr;
-			if (Enum.TryParse((SelectedTextmarkerIdx + 1).ToString(), out tmArr))
+			Consts.TM textmarkerValue;
+			if (Enum.TryParse((SelectedTextmarkerIdx + 1).ToString(), out textmarkerValue))
 			{
-				_groupSelUC.GroupTextmarkerValue = tmArr;
-				CalendarWdw.Current.MarkAllEntriesOfGroupSelUC(_groupSelUC, tmArr);
+				_groupSelUC.GroupTextmarkerValue = textmarkerValue;
+				CalendarWdw.Current.MarkAllEntriesOfGroupSelUC(_groupSelUC, textmarkerValue);
 			}
 			_groupSelUC.ActivateGroup();
 			UserControls.MonthCalendarUC.DragNDropAllowed = false;

@@ -172,16 +172,16 @@ namespace Kalender1.Windows
 
 
 			// Test auf Existenz des gesetzten Zeilgruppennamens und ob es sich um eine passende Zielgruppe handelt
-			var ll = CalendarStarter.CalEntryData.Groups.Where((p) => p.Name == _setupWork.OL_GroupName).ToList();
-			groupExisting = ll.Count() > 0;
+			var groups = CalendarStarter.CalEntryData.Groups.Where((p) => p.Name == _setupWork.OL_GroupName).ToList();
+			groupExisting = groups.Count() > 0;
 			if (groupExisting)
 				{
-				if (_setupWork.OL_BirthdaysOnly && ll.First().Kind != Group.Kinds.Birthday)
+				if (_setupWork.OL_BirthdaysOnly && groups.First().Kind != Group.Kinds.Birthday)
 					{
 					MsgBoxes.Warning(ErrorTexts.AimMustBeBirthdayGroupET);
 					tbxAimGroupName.SelectAll(); tbxAimGroupName.Focus(); return false;
 					}
-				else if (!_setupWork.OL_BirthdaysOnly && ll.First().Kind != Group.Kinds.Termin)
+				else if (!_setupWork.OL_BirthdaysOnly && groups.First().Kind != Group.Kinds.Termin)
 					{
 					MsgBoxes.Warning(ErrorTexts.AimMustBeTerminGroupET);
 					tbxAimGroupName.SelectAll(); tbxAimGroupName.Focus(); return false;
@@ -189,7 +189,7 @@ namespace Kalender1.Windows
 				}
 
 			if (groupExisting && _setupWork.OL_GroupName != _setupOrig.OL_GroupName 
-				&& ll.First().Entries.Length > 0
+				&& groups.First().Entries.Length > 0
 				)
 				{
 				if (MsgBoxes.Question(TG.get("OLDlg_msg_AimGroupWillbeDeleeted")) == MessageBoxResult.No)

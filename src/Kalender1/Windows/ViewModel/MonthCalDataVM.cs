@@ -150,11 +150,11 @@ namespace Kalender1.Windows.ViewModel
 
           // If entry in a group is a birthday or other kind of appointment for each year
           // on 29.02., it is shown on 01.03. in years without that day.
-          bool excemptSchalttag = grp.Kind != Group.Kinds.Birthday
+          bool exemptSchalttag = grp.Kind != Group.Kinds.Birthday
             || ent.Date.Day != 29
             || ent.Date.Month != 2
             || (_month != 2 && _month != 3);
-          if (!excemptSchalttag)
+          if (!exemptSchalttag)
           {
             try
             {
