@@ -147,29 +147,29 @@ namespace Kalender1.Windows
       else
       {
         bool optionCaseSensitive = this._dlgSearchStart.OptionCaseSensitive;
-        string str = optionCaseSensitive ? this._dlgSearchStart.SearchText : this._dlgSearchStart.SearchText.ToLower();
-        List<Group> list = new List<Group>();
+        string searchText = optionCaseSensitive ? this._dlgSearchStart.SearchText : this._dlgSearchStart.SearchText.ToLower();
+        List<Group> foundGroups = new List<Group>();
         foreach (Group group in this._allGroups)
         {
           if (optionCaseSensitive)
           {
-            if (group.Name.Contains(str))
-              list.Add(group);
+            if (group.Name.Contains(searchText))
+              foundGroups.Add(group);
           }
-          else if (group.Name.ToLower().Contains(str))
-            list.Add(group);
+          else if (group.Name.ToLower().Contains(searchText))
+            foundGroups.Add(group);
         }
-        if (list.Count > 0)
+        if (foundGroups.Count > 0)
         {
           foreach (Group group in this._allGroups)
             group.IsSelected = false;
-          foreach (Group group in list)
+          foreach (Group group in foundGroups)
             group.IsSelected = true;
           this._selGroups.Clear();
-          this._selGroups.AddRange(list);
+          this._selGroups.AddRange(foundGroups);
           this._selEntries.Clear();
           this._selectedCalRows.Clear();
-          this._lastSelectedGroup = list.First();
+          this._lastSelectedGroup = foundGroups.First();
           this.ResetPreSelection();
           this.DoUpdateGroupSelectors();
           this.DoUpdateCalendar();
@@ -566,8 +566,8 @@ namespace Kalender1.Windows
 
     private void HandleGoFwd2CmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      int num = this._calTimParams.CntMonth / 2;
-      this._calTimParams.IncrCal(num > 1 ? num : 2);
+      int halfCntMonth = this._calTimParams.CntMonth / 2;
+      this._calTimParams.IncrCal(halfCntMonth > 1 ? halfCntMonth : 2);
       this.DoRefreshCalendarLight();
     }
 
@@ -585,8 +585,8 @@ namespace Kalender1.Windows
 
     private void HandleGoBwd2CmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      int num = this._calTimParams.CntMonth / 2;
-      this._calTimParams.DecrCal(num > 1 ? num : 2);
+      int halfCntMonth = this._calTimParams.CntMonth / 2;
+      this._calTimParams.DecrCal(halfCntMonth > 1 ? halfCntMonth : 2);
       this.DoRefreshCalendarLight();
     }
 
@@ -628,15 +628,15 @@ namespace Kalender1.Windows
 
     private void HandleCopyCmdCanExec(object sender, CanExecuteRoutedEventArgs args)
     {
-      int num = 0;
+      int writableCnt = 0;
       if (this._selEntries != null && this._selEntries.Count > 0)
-        num = this._selEntries.Select(e => e.Group).Where(g => g.IsWritable).Count();
-      args.CanExecute = num > 0;
+        writableCnt = this._selEntries.Select(e => e.Group).Where(g => g.IsWritable).Count();
+      args.CanExecute = writableCnt > 0;
     }
 
     private void HandleCutCmdExecuted(object sender, ExecutedRoutedEventArgs e)
     {
-      int num = this._selEntries.Where(en => en.Group.IsWritable).Count();
+      int writableCnt = this._selEntries.Where(en => en.Group.IsWritable).Count();
       K1ClipBoard.Copy(this._selEntries, this._selectedCalRows.First().Date);
       foreach (CalRowVM selectedCalRow in this._selectedCalRows)
       {
