@@ -93,7 +93,7 @@ namespace Kalender1.Utilities
     /// Liste von Objekten erstellen, für Jahr und BundesLand
     /// von jedem Jahr nur eine einzige Instanz erzeugen
     /// </summary>
-    public static HolidaysOfYear GetInstance_1(int pYear, int pStateIndex)
+    public static HolidaysOfYear GetInstance(int pYear, int pStateIndex)
     {
       if (_InstanceList == null)
         _InstanceList = new List<HolidaysOfYear>();
@@ -116,7 +116,7 @@ namespace Kalender1.Utilities
     public static HolidayOld GetHoliday(DateTime pDt)
     {
       HolidayOld retValue = null;
-      HolidaysOfYear holidaysOfYear = GetInstance_1(pDt.Year, _stateIndex);
+      HolidaysOfYear holidaysOfYear = GetInstance(pDt.Year, _stateIndex);
 
       foreach (HolidayOld holiday in holidaysOfYear.Holidays)
       {
@@ -131,7 +131,7 @@ namespace Kalender1.Utilities
 
     public static List<HolidayOld> GetHolidays(DateTime pDt)
     {
-      HolidaysOfYear holidaysOfYear = GetInstance_1(pDt.Year, _stateIndex);
+      HolidaysOfYear holidaysOfYear = GetInstance(pDt.Year, _stateIndex);
       return holidaysOfYear.Holidays.Where(
         h => h.Date.Month == pDt.Month && h.Date.Day == pDt.Day)
         .ToList();
