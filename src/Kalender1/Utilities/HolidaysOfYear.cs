@@ -193,13 +193,13 @@ namespace Kalender1.Utilities
       this._holidays.Add(new HolidayOld(false, osterSonntag.AddDays(50), "Pfingstmontag", true));
       this._holidays.Add(new HolidayOld(false, GetMuttertag(), "Mutttertag", false));
 
-      DateTime fourthAdvend = Get4thAdvent();
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-35), "Volkstrauertag", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-28), "Totensonntag", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-21), "1. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-14), "2. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-7), "3. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend, "4. Advent", false));
+      DateTime fourthAdvent = Get4thAdvent();
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-35), "Volkstrauertag", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-28), "Totensonntag", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-21), "1. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-14), "2. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-7), "3. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent, "4. Advent", false));
       
       this._holidays.Add(new HolidayOld(false, GetDaylightSavingTimeBegin(), "Anfang Sommerzeit", false));
       this._holidays.Add(new HolidayOld(false, GetDaylightSavingTimeEnd(), "Ende Sommerzeit", false));
