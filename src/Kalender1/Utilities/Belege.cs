@@ -2,7 +2,7 @@
  * Static helpers for a calendar: message-box wrappers over PrivoVan.MsgBoxes, merging of
  * "Anfang"/"Ende" entry pairs into spanning entries, a full-moon test and search, and timed append
  * logging that writes nothing until LogInit supplies a path. Coding turns adapter address strings
- * into 64-bit numbers and offsets them to form display keys. Tl prints the milliseconds since
+ * into 64-bit numbers and offsets them to form display keys. TimeLog prints the milliseconds since
  * Start or since the previous Log call.
  */
 using System;
@@ -264,7 +264,7 @@ namespace Kalender1.Utilities {
   }
 }
 namespace Kalender1 {
-  public static class Tl {
+  public static class TimeLog {
     private static DateTime _lastDt;
     public static void Start(string pText) {
       _lastDt = DateTime.Now;
