@@ -41,7 +41,7 @@ namespace Kalender1.Utilities {
       _lbis = new List<ListBoxItem>();
       
       for (int i = 0; i < 12 * 24; i++) {
-        _lbis.Add(TiemSpanToLbi(ts));
+        _lbis.Add(TimeSpanToLbi(ts));
         _timeSpans.Add(ts);
         ts = ts.Add(incrTS);
       }
@@ -82,7 +82,7 @@ namespace Kalender1.Utilities {
     private void lbxTimes_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
     }
 
-    private ListBoxItem TiemSpanToLbi(TimeSpan pTs) {
+    private ListBoxItem TimeSpanToLbi(TimeSpan pTs) {
       ListBoxItem lbi = new ListBoxItem();
       TextBlock t = new TextBlock();
       t.Text = PrivoVan.Util.HourMinuteStr(pTs) + " ";
