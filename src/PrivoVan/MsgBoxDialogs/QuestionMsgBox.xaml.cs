@@ -16,7 +16,7 @@ namespace PrivoVan.MsgBoxDialogs
   {
     private readonly string _savePositionAs;
     
-    public QuestionBox(string pQestionText,string pTitel, string pBtnPosText, string pBtnNegText, string pSavePositionAs)
+    public QuestionBox(string pQuestionText,string pTitel, string pBtnPosText, string pBtnNegText, string pSavePositionAs)
     {
       InitializeComponent();
 
@@ -36,10 +36,10 @@ namespace PrivoVan.MsgBoxDialogs
         Title = TG.get("Gen_Question") + ". . . ";
       }
       
-      QuestionText = pQestionText;
-      tblQestion.FontSize = 20;
-      tblQestion.FontStyle = System.Windows.FontStyles.Italic;
-      tblQestion.FontWeight = System.Windows.FontWeights.Normal;
+      QuestionText = pQuestionText;
+      tblQuestion.FontSize = 20;
+      tblQuestion.FontStyle = System.Windows.FontStyles.Italic;
+      tblQuestion.FontWeight = System.Windows.FontWeights.Normal;
 
       // Only null falls back here, so an empty string leaves the button blank; the title also
       // falls back on empty.
@@ -57,25 +57,25 @@ namespace PrivoVan.MsgBoxDialogs
       System.Media.SystemSounds.Beep.Play();
     }
 
-    public QuestionBox(string pQestionText, string pTitel, string pBtnPosText, string pBtnNegText)
-      : this(pQestionText, pTitel, pBtnPosText, pBtnNegText, null)
+    public QuestionBox(string pQuestionText, string pTitel, string pBtnPosText, string pBtnNegText)
+      : this(pQuestionText, pTitel, pBtnPosText, pBtnNegText, null)
     {
     }
-    public QuestionBox(string pQestionText, string pTitel) 
-      : this(pQestionText, pTitel, TG.get("Gen_Yes"), TG.get("Gen_No"))
+    public QuestionBox(string pQuestionText, string pTitel) 
+      : this(pQuestionText, pTitel, TG.get("Gen_Yes"), TG.get("Gen_No"))
     {
     }
-    public QuestionBox(string pQestionText)
-      : this(pQestionText, null)
+    public QuestionBox(string pQuestionText)
+      : this(pQuestionText, null)
     {
     }
     /// <summary>
     /// Null captions here are not replaced by defaults.
     /// </summary>
-    public QuestionBox(string pQestionText, string pBtntext1, string pBtnText2)
-      : this(pQestionText)
+    public QuestionBox(string pQuestionText, string pBtnText1, string pBtnText2)
+      : this(pQuestionText)
     {
-      btnYes.Content = pBtntext1;
+      btnYes.Content = pBtnText1;
       btnNo.Content = pBtnText2; 
     }
 
