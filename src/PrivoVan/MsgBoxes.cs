@@ -15,7 +15,7 @@ namespace PrivoVan
 
         public static           void Warning(string pMsg,string pTitle)             { WarningMsgBox warningMsgBox=new WarningMsgBox(pMsg,pTitle);                       warningMsgBox.ShowDialog();                                                                       }
         public static           void Warning(string pMsg)                           { Warning(pMsg,TG.get("Gen_Warning")); }
-        public static           bool WarningWithCheck(string pMsg,string pTitle,string pCheckBoxText,bool pIsChecked) { WarningWithCheckMsgBox warningWithCheckMgBox=new WarningWithCheckMsgBox(pMsg,pTitle,pCheckBoxText,pIsChecked); warningWithCheckMgBox.ShowDialog(); return warningWithCheckMgBox.IsChecked;                                 }
+        public static           bool WarningWithCheck(string pMsg,string pTitle,string pCheckBoxText,bool pIsChecked) { WarningWithCheckMsgBox warningWithCheckMsgBox=new WarningWithCheckMsgBox(pMsg,pTitle,pCheckBoxText,pIsChecked); warningWithCheckMsgBox.ShowDialog(); return warningWithCheckMsgBox.IsChecked;                                 }
         public static           bool WarningWithCheck(string pMsg,string pTitle,string pCheckBoxText) { return WarningWithCheck(pMsg,pTitle,pCheckBoxText,false); }
         public static           bool WarningWithCheck(string pMsg,string pCheckBoxText) { return WarningWithCheck(pMsg,TG.get("Gen_Warning"),pCheckBoxText,false); }
 
