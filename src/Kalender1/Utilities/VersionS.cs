@@ -41,15 +41,15 @@ namespace Kalender1.Utilities
     // -------------------------------------------------------------------------------------------
     public bool SetFromString(string pVersStr)
     {
-      string[] aNubmers = pVersStr.Split('.');
+      string[] aNumbers = pVersStr.Split('.');
       // Only strings with exactly four dot-separated parts are accepted; "1.2.3" returns false and
       // leaves Nbrs unchanged.
-      if (aNubmers.Length != Nbrs.Length)
+      if (aNumbers.Length != Nbrs.Length)
         return false;
 
       bool Ok = false;
       int c = 0;
-      foreach (string s in aNubmers)
+      foreach (string s in aNumbers)
       {
         // Parsing writes straight into Nbrs, so for "1.x.3.4" the first part is already
         // overwritten when false is returned.
