@@ -1224,7 +1224,7 @@ namespace PrivoVan
       /// </summary>
       /// <param name="pRoemStr"></param>
       /// <returns></returns>
-      public static string RoemischToArabicheZiffern(string pRoemStr)
+      public static string RoemischToArabischeZiffern(string pRoemStr)
       {
          return pRoemStr == "I" ? "1" :
                 pRoemStr == "II" ? "2" :

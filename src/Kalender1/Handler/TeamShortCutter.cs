@@ -65,7 +65,7 @@ namespace Kalender1.Handler
       string ak = null;
       int lastSpacePos = pTeamLongName.LastIndexOf(' ');
       if (lastSpacePos > 0 && lastSpacePos < pTeamLongName.Length - 1) {  // enthält der Teamname Blank(s) andersw. liegt form. Schwachsinn vor
-        ak = Util.RoemischToArabicheZiffern(pTeamLongName.Substring(lastSpacePos + 1));
+        ak = Util.RoemischToArabischeZiffern(pTeamLongName.Substring(lastSpacePos + 1));
         if (ak != null) {
           pTeamLongName = pTeamLongName.Substring(0, lastSpacePos);
         }
