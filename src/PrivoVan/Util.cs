@@ -956,10 +956,9 @@ namespace PrivoVan
       /// <returns></returns>
       public static string RemoveExt(string pPath)
       {
-         string pathroh = pPath;
          string e = Path.GetExtension(pPath);
          int l = e != null ? e.Length : 0;
-         return pathroh.Substring(0, pPath.Length - l);
+         return pPath.Substring(0, pPath.Length - l);
       }
 
       public static bool ContainsWord(string pText, string pSearchStr)
@@ -1027,7 +1026,6 @@ namespace PrivoVan
 
             List<Outlook.AppointmentItem> allItems = new List<Outlook.AppointmentItem>();
             Outlook.Items outItems;
-            object o;
             string[] dirFilter;
             bool invers;
             if (pLoadMainCalEntries)
@@ -1036,8 +1034,7 @@ namespace PrivoVan
                outItems.IncludeRecurrences = false; 
                foreach (var it in calfolder.Items)
                {
-                  o = it;
-                  allItems.Add(o as Outlook.AppointmentItem);
+                  allItems.Add(it as Outlook.AppointmentItem);
                }
             }
             if (pLoadSubCalsEntries)
@@ -1101,8 +1098,7 @@ namespace PrivoVan
                      outItems.IncludeRecurrences = false;
                      foreach (var it in outItems)
                      {
-                        o = it;
-                        allItems.Add(o as Outlook.AppointmentItem);
+                        allItems.Add(it as Outlook.AppointmentItem);
                      }
                   }
                }
