@@ -71,7 +71,7 @@ namespace Kalender1.Utilities {
 			get; private set;
 		}
 
-		private void btnLoad_Click(object sender, RoutedEventArgs e) {
+		private void btnOk_Click(object sender, RoutedEventArgs e) {
 			// Without a check delegate, any text, including an empty one, is accepted.
 			if(_checkAction == null || _checkAction(tbxInputText.Text)) {
 				InputText = tbxInputText.Text;

@@ -27,7 +27,7 @@ namespace Kalender1.Utilities
             tbxInputText.SelectAll();
         }
 
-        private void btnLoad_Click(object sender, RoutedEventArgs e)
+        private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
             this.Close();
