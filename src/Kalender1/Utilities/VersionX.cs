@@ -61,7 +61,7 @@ namespace Kalender1.Utilities
       bool eof = _lines == null || _lines.Length == 0;
       bool dataline = false;
       int n = 0;
-      string tstr = null;
+      string cellText = null;
       while (!found && !eof)
       {
         string line = _lines[n].Trim();
@@ -79,11 +79,11 @@ namespace Kalender1.Utilities
             int p1 = line.IndexOf('>') + 1;
             int p4 = line.LastIndexOf('<');
             int len = (p4 >= p1 ? p4 : line.Length) - p1; // schließendes Tag erst auf einer späteren Zeile
-            tstr = line.Substring(p1, len);
+            cellText = line.Substring(p1, len);
           }
         }
 
-        if (tstr != null)
+        if (cellText != null)
           found = true;
         else
         {
@@ -98,8 +98,8 @@ namespace Kalender1.Utilities
       {
         // The search stops at the first cell. If its text is not a valid version, vers stays null
         // and null is returned without any entry in ErrorStr.
-        bool retv = System.Version.TryParse(tstr, out vers);
-        Console.WriteLine("### version gefuden <" + tstr + ">");
+        bool retv = System.Version.TryParse(cellText, out vers);
+        Console.WriteLine("### version gefuden <" + cellText + ">");
       }
       return vers;
     }
