@@ -93,7 +93,7 @@ namespace Kalender1.Utilities
     /// Liste von Objekten erstellen, für Jahr und BundesLand
     /// von jedem Jahr nur eine einzige Instanz erzeugen
     /// </summary>
-    public static HolidaysOfYear GetInstance_1(int pYear, int pStateIndex)
+    public static HolidaysOfYear GetInstance(int pYear, int pStateIndex)
     {
       if (_InstanceList == null)
         _InstanceList = new List<HolidaysOfYear>();
@@ -116,7 +116,7 @@ namespace Kalender1.Utilities
     public static HolidayOld GetHoliday(DateTime pDt)
     {
       HolidayOld retValue = null;
-      HolidaysOfYear holidaysOfYear = GetInstance_1(pDt.Year, _stateIndex);
+      HolidaysOfYear holidaysOfYear = GetInstance(pDt.Year, _stateIndex);
 
       foreach (HolidayOld holiday in holidaysOfYear.Holidays)
       {
@@ -131,7 +131,7 @@ namespace Kalender1.Utilities
 
     public static List<HolidayOld> GetHolidays(DateTime pDt)
     {
-      HolidaysOfYear holidaysOfYear = GetInstance_1(pDt.Year, _stateIndex);
+      HolidaysOfYear holidaysOfYear = GetInstance(pDt.Year, _stateIndex);
       return holidaysOfYear.Holidays.Where(
         h => h.Date.Month == pDt.Month && h.Date.Day == pDt.Day)
         .ToList();
@@ -193,13 +193,13 @@ namespace Kalender1.Utilities
       this._holidays.Add(new HolidayOld(false, osterSonntag.AddDays(50), "Pfingstmontag", true));
       this._holidays.Add(new HolidayOld(false, GetMuttertag(), "Mutttertag", false));
 
-      DateTime fourthAdvend = Get4thAdvent();
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-35), "Volkstrauertag", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-28), "Totensonntag", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-21), "1. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-14), "2. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend.AddDays(-7), "3. Advent", false));
-      this._holidays.Add(new HolidayOld(false, fourthAdvend, "4. Advent", false));
+      DateTime fourthAdvent = Get4thAdvent();
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-35), "Volkstrauertag", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-28), "Totensonntag", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-21), "1. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-14), "2. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent.AddDays(-7), "3. Advent", false));
+      this._holidays.Add(new HolidayOld(false, fourthAdvent, "4. Advent", false));
       
       this._holidays.Add(new HolidayOld(false, GetDaylightSavingTimeBegin(), "Anfang Sommerzeit", false));
       this._holidays.Add(new HolidayOld(false, GetDaylightSavingTimeEnd(), "Ende Sommerzeit", false));
