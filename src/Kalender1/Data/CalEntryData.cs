@@ -119,7 +119,7 @@ namespace Kalender1.Data {
         }
 
         //Replace
-        public void RepalceEntry(Entry pOldEntry, Entry pNewEntry) {
+        public void ReplaceEntry(Entry pOldEntry, Entry pNewEntry) {
             if (pOldEntry.Group == pNewEntry.Group) {
                 var nGroup = pNewEntry.Group;
                 pOldEntry.Group.ReplaceEntry(pOldEntry, pNewEntry);

@@ -457,7 +457,7 @@ namespace Kalender1.Windows
             dlg.ShowDialog();
             if (dlg.Entry != null)
             {
-                _calEntryData.RepalceEntry(pEntry, dlg.Entry);
+                _calEntryData.ReplaceEntry(pEntry, dlg.Entry);
                 if (dlg.Entry.PartnerEntry != null)
                 {   // der ganze Zeitraum ändert sich: geschrieben wird er aus dem Anfang mit dem Datum des Endes
                     dlg.Entry.PartnerEntry.Name = dlg.Entry.Name;

@@ -314,7 +314,7 @@ namespace Kalender1.Windows
          Entry editedEntry = neeDlg.Entry;
          if (editedEntry != null)
          {
-            _calEntryData.RepalceEntry(entryEl, editedEntry);
+            _calEntryData.ReplaceEntry(entryEl, editedEntry);
 
             int ix = _selEntries.IndexOf(entryEl);
             if (ix >= 0) _selEntries[ix] = editedEntry;
