@@ -25,7 +25,7 @@ namespace Kalender1.Data {
         private static StringBuilder _parseErrors;
         private char[] SplitChars = new char[3] { ' ', ',', '\t' };
 
-        private bool _dataChenged;
+        private bool _dataChanged;
         private DateTime _lastReadDt;
 
         #endregion
@@ -44,7 +44,7 @@ namespace Kalender1.Data {
 
         public Group LastGroup { get { return Count > 0 ? _groups[Count - 1] : null; } }
 
-        public bool DataChanged { get { return _dataChenged; } set { _dataChenged = value; } }
+        public bool DataChanged { get { return _dataChanged; } set { _dataChanged = value; } }
 
         public string ParseErrorText { get { return _parseErrors.ToString(); } }
 
@@ -93,7 +93,7 @@ namespace Kalender1.Data {
 
             pEntry.Group.AddEntry(pEntry);
             if (!pEntry.Group.IsDiskGroup) {
-                _dataChenged = true;
+                _dataChanged = true;
             }
             else {
                 pEntry.Group.WriteToFile();
@@ -107,7 +107,7 @@ namespace Kalender1.Data {
             if (lGroup != null) {
                 lGroup.RemoveEntryPlus(pEntry);
                 if (!lGroup.IsPublic) {
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
                 else {
                     lGroup.WriteToFile();
@@ -124,7 +124,7 @@ namespace Kalender1.Data {
                 var nGroup = pNewEntry.Group;
                 pOldEntry.Group.ReplaceEntry(pOldEntry, pNewEntry);
                 if (!pOldEntry.Group.IsPublic) {
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
                 else {
                     nGroup.WriteToFile();
@@ -135,7 +135,7 @@ namespace Kalender1.Data {
                 pOldEntry.Group.RemoveEntry(pOldEntry);
                 if (pOldEntry.Group.IsDiskGroup) pOldEntry.Group.WriteToFile();
                 if (pNewEntry.Group.IsDiskGroup) pNewEntry.Group.WriteToFile();
-                if (!pOldEntry.Group.IsDiskGroup || !pNewEntry.Group.IsDiskGroup) _dataChenged = true;
+                if (!pOldEntry.Group.IsDiskGroup || !pNewEntry.Group.IsDiskGroup) _dataChanged = true;
             }
         }
 
@@ -162,7 +162,7 @@ namespace Kalender1.Data {
             foreach (var e in _groups[pGroupidx].Entries)
                 if (e == pEntry) {
                     e.Deaktivated = true;
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
         }
 
@@ -170,7 +170,7 @@ namespace Kalender1.Data {
         public void InsertGroup(int idx, Group group) {
             if (idx >= 0 && idx <= _groups.Count) {
                 _groups.Insert(idx, group);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
@@ -187,7 +187,7 @@ namespace Kalender1.Data {
         public void DeleteGroup(int idx) {
             if (idx >= 0 && idx < _groups.Count) {
                 _groups.Remove(_groups[idx]);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
@@ -195,14 +195,14 @@ namespace Kalender1.Data {
         public void RenameGroup(int pidx, string pNewName) {
             if (pidx >= 0 && pidx < _groups.Count) {
                 _groups[pidx].Rename(pNewName);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
         //Clear
         public void Clear() {
             _groups.Clear();
-            _dataChenged = true;
+            _dataChanged = true;
         }
 
         #endregion
@@ -214,9 +214,9 @@ namespace Kalender1.Data {
             _errorSB.Clear(); //cleared hier und nicht bei Dumm-Rund !
             //Wenn publ. Dateien eingelesen werden, werden im gegensatz zu den privaten Dateien die Entrydaten 
             //aus der Datei i.d. Liste groubs eingehängt. Dann muss die Liste am Ende null gesetzt werden ! sonst landet man auf lange Sicht im Chaos
-            if (_dataChenged) {
+            if (_dataChanged) {
                 if (!WriteToEntryFile()) { // nicht neu einlesen, sonst wären die ungespeicherten Änderungen verloren
-                    _dataChenged = true;
+                    _dataChanged = true;
                     _errorSB.Append(_privateEntryFile.ErrorText);
                     return ERROR;
                 }
@@ -299,7 +299,7 @@ namespace Kalender1.Data {
             if (Global.BasicSetup.OL_LoadAtProgramStart) {
                LoadOutlookEntries();
             }
-            _dataChenged = false;
+            _dataChanged = false;
             return ret;
         }
 
@@ -380,7 +380,7 @@ namespace Kalender1.Data {
         // writeToEntryFile
         // -------------------------------------------------------------------------------
         public bool WriteToEntryFile() {
-            _dataChenged = false;
+            _dataChanged = false;
             return _privateEntryFile.WritePrivateGroups(_groups);
         }
 
