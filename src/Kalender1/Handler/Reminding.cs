@@ -209,7 +209,7 @@ namespace Kalender1.Handler
                              : Reminding.LevelNever;
         }
 
-        public static int ActualAlarmLevel_1(Entry e)
+        public static int ActualAlarmLevelInclPublic(Entry e)
         {
             int ret = Reminding.LevelNever;
             if (e != null && e.Group != null)
