@@ -150,37 +150,37 @@ namespace Kalender1.Data {
              && cs.MonthHeader3D == this.MonthHeader3D;
     }
 
-    public Boolean IsDesgin1() {
+    public Boolean IsDesign1() {
       return this.MonthHeaderColorIdx == Design1[0]
           && this.SundayColorIdx == Design1[1]
           && this.TodayColorIdx == Design1[2]
           && this.MarkSaturdays;
     }
-    public Boolean IsDesgin2() {
+    public Boolean IsDesign2() {
       return this.MonthHeaderColorIdx == Design2[0]
           && this.SundayColorIdx == Design2[1]
           && this.TodayColorIdx == Design2[2]
           && this.MarkSaturdays;
     }
-    public Boolean IsDesgin3() {
+    public Boolean IsDesign3() {
       return this.MonthHeaderColorIdx == Design3[0]
           && this.SundayColorIdx == Design3[1]
           && this.TodayColorIdx == Design3[2]
           && this.MarkSaturdays;
     }
-    public Boolean IsDesgin4() {
+    public Boolean IsDesign4() {
       return this.MonthHeaderColorIdx == Design4[0]
           && this.SundayColorIdx == Design4[1]
           && this.TodayColorIdx == Design4[2]
           && this.MarkSaturdays;
     }
-    public Boolean IsDesgin5() {
+    public Boolean IsDesign5() {
       return this.MonthHeaderColorIdx == Design5[0]
           && this.SundayColorIdx == Design5[1]
           && this.TodayColorIdx == Design5[2]
           && this.MarkSaturdays;
     }
-    public Boolean IsDesgin6() {
+    public Boolean IsDesign6() {
       return this.MonthHeaderColorIdx == Design6[0]
           && this.SundayColorIdx == Design6[1]
           && this.TodayColorIdx == Design6[2]

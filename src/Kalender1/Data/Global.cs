@@ -115,7 +115,7 @@ namespace Kalender1.Data
       }
     }
 
-    public static bool LoadConutries()
+    public static bool LoadCountries()
     {
       List<Country> loadedCountries = new List<Country>();
       foreach (var cs in COUNTRY_SHORTNAMES)

@@ -11,7 +11,7 @@ namespace Kalender1.Entities
 
    public string Name { get; set; }
 
-   public string Shortcut { get { return GetCountrShortcut(); } }
+   public string Shortcut { get { return GetCountryShortcut(); } }
 
    public string DataFileName { get; set; }
 
@@ -29,7 +29,7 @@ namespace Kalender1.Entities
      }
 
    //-------------
-   private string GetCountrShortcut()
+   private string GetCountryShortcut()
      {
      int lLastUnderline = DataFileName.LastIndexOf('_');
      int lLastPoint = DataFileName.LastIndexOf('.');

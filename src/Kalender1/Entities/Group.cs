@@ -196,7 +196,7 @@ namespace Kalender1.Entities {
             return retValue;
         }
 
-        public void RemoveAllEnties() {
+        public void RemoveAllEntries() {
             // do not use: _entries.Clear();
             // use RemoveEntry because of reminders
             foreach (Entry e in _entries.ToArray()) {
@@ -287,7 +287,7 @@ namespace Kalender1.Entities {
             return ef.Write(this);
         }
 
-        public void SetOutlockFlag(string pOutlookGroupName) {
+        public void SetOutlookFlag(string pOutlookGroupName) {
             IsOutlookGroup = Name == pOutlookGroupName;
         }
 

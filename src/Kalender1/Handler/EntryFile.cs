@@ -181,7 +181,7 @@ namespace Kalender1.Handler
                     Group curGroup = EntryFileLineParser.ParseGroupLine(line, IsPublic);
                     if (curGroup != null)
                     {
-                        curGroup.SetOutlockFlag(Global.BasicSetup.OL_GroupName);
+                        curGroup.SetOutlookFlag(Global.BasicSetup.OL_GroupName);
                         groupsAdded++;
                         if (IsPublic && groupsAdded > 1)
                         {

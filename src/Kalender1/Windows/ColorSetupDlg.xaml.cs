@@ -206,12 +206,12 @@ namespace Kalender1.Windows
     private void SetDesignRbns()
     {
       rbnDesign5.IsChecked = rbnDesign6.IsChecked = rbnDesign4.IsChecked = rbnDesign3.IsChecked = rbnDesign2.IsChecked = rbnDesign1.IsChecked = false;
-      if (_csWork.IsDesgin1()) { rbnDesign1.IsChecked = true; }
-      else if (_csWork.IsDesgin2()) { rbnDesign2.IsChecked = true; }
-      else if (_csWork.IsDesgin3()) { rbnDesign3.IsChecked = true; }
-      else if (_csWork.IsDesgin4()) { rbnDesign4.IsChecked = true; }
-      else if (_csWork.IsDesgin5()) { rbnDesign5.IsChecked = true; }
-      else if (_csWork.IsDesgin6()) { rbnDesign6.IsChecked = true; }
+      if (_csWork.IsDesign1()) { rbnDesign1.IsChecked = true; }
+      else if (_csWork.IsDesign2()) { rbnDesign2.IsChecked = true; }
+      else if (_csWork.IsDesign3()) { rbnDesign3.IsChecked = true; }
+      else if (_csWork.IsDesign4()) { rbnDesign4.IsChecked = true; }
+      else if (_csWork.IsDesign5()) { rbnDesign5.IsChecked = true; }
+      else if (_csWork.IsDesign6()) { rbnDesign6.IsChecked = true; }
     }
 
     private void SetMaskFields()
