@@ -77,7 +77,7 @@ namespace Kalender1
         var dlg = new CheckNewVersionDlg(NewVersionChecker.RunningVersion, NewVersionChecker.CurrentVersion) { Owner = MainWindow };
         dlg.ShowDialog();
         if (dlg.DownloadStarted) MainWindow.Close();
-        else NewVersionChecker.WriteRefuredVersionCheckDate(DateTime.Now.Date, NewVersionChecker.CurrentVersion);
+        else NewVersionChecker.WriteRefusedVersionCheckDate(DateTime.Now.Date, NewVersionChecker.CurrentVersion);
       }
     }
   }

@@ -32,7 +32,7 @@ namespace Kalender1.Data
       {
         StateNames = CountryFileParser.GetStateNames().ToArray();   // legt auch die Kurznamen ab
         StateShortCuts = CountryFileParser.GetStateShortCuts();
-        HolidayDescriptions = CountryFileParser.GetHolidyDescriptions().ToArray();
+        HolidayDescriptions = CountryFileParser.GetHolidayDescriptions().ToArray();
       }
       ErrorText = CountryFileParser.ErrorText;
       if (!OK && ErrorText.Length == 0)

@@ -162,7 +162,7 @@ namespace Kalender1.Handler
     /// <summary>
     /// Gibt die Liste mit den Feiertagsbeschreibungen zurück. Beginnend mit der Zeile CountryFileParser.HOLIDAY_DESCR_TAG
     /// </summary>
-    public static List<HolidayDescr> GetHolidyDescriptions()
+    public static List<HolidayDescr> GetHolidayDescriptions()
     {
       if( CountryFileParser.IsReady )
       {
@@ -202,7 +202,7 @@ namespace Kalender1.Handler
           }
           else if( !lt.StartsWith( "#" ) )
           {
-            HolidayDescr hd = ParseHolidDescr( lt );
+            HolidayDescr hd = ParseHolidayDescr( lt );
             if (hd != null)
             {
               hdList.Add( hd );
@@ -271,7 +271,7 @@ namespace Kalender1.Handler
     /// von _errorDetail und _fieldIdx kann der Fehler genauer beschrieben werden.
     /// </summary>
     /// <returns>Null im Fehlerfall. Werte korrekt angegeben: HolidayDescr-Klasse mit Werten gefüllt</returns>
-    private static HolidayDescr ParseHolidDescr( string pL )
+    private static HolidayDescr ParseHolidayDescr( string pL )
     {
       _errorDetail = string.Empty;
 

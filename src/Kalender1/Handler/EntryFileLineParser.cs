@@ -22,7 +22,7 @@ namespace Kalender1.Handler
         public const string Link_MyTischtennis_Tag = "#Link.mytischtennis";
         public const string CommentSeparator = "§§";
 
-        public const int MaxPlausisbleAge = 1000;
+        public const int MaxPlausibleAge = 1000;
 
         private static string[]     _filterStrs;
         private static string       _userGroupName;
@@ -244,7 +244,7 @@ namespace Kalender1.Handler
                         
                         if (int.TryParse(tok1, out age))
                         {
-                            if (age >= 0 && age <= MaxPlausisbleAge)
+                            if (age >= 0 && age <= MaxPlausibleAge)
                             {
                                 ageok = true;
                                 birthday = birthday.AddYears(-age);

@@ -43,7 +43,7 @@ namespace Kalender1.Handler {
 		public static Version CurrentVersion {
 			get { return _currentVersion; }
 		}
-		public static string K11VersionShowFn {
+		public static string K1VersionShowFn {
 			get { return _k1VersionTempFn; }
 		}
 		
@@ -275,7 +275,7 @@ namespace Kalender1.Handler {
 		/// Writes the given refused version but leaves the _refusedVersion field unchanged; DoCheck
 		/// still picks the new value up because it re-reads the file before writing.
 		/// </summary>
-		public static bool WriteRefuredVersionCheckDate(DateTime pDate, Version pRefusedVersion) {
+		public static bool WriteRefusedVersionCheckDate(DateTime pDate, Version pRefusedVersion) {
 			string newVersionCheckFs = Path.Combine(Global.ApplDir, LastNewVersionCheckFn);
 			string text = "\n  " + pDate.ToString("d") +
 			  (pRefusedVersion != null ? "\n  " + pRefusedVersion.ToString() : "") + "\n";

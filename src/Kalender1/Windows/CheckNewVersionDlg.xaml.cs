@@ -59,7 +59,7 @@ namespace Kalender1.Windows
 
         private void btnDetails_Click(object sender, RoutedEventArgs e)
         {
-            Process.Start(NewVersionChecker.K11VersionShowFn);
+            Process.Start(NewVersionChecker.K1VersionShowFn);
         }
 
         private void Hyperlink_Website_Click(object sender, RoutedEventArgs e)
