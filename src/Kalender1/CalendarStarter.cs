@@ -13,7 +13,7 @@ namespace Kalender1 {
     public class CalendarStarter {
 
         public enum Result { Ok, Warning, Error, Expired, Undef };
-        const string LastLastK1StartDateFn = "K1_LastRunDate.txt";
+        const string LastK1StartDateFn = "K1_LastRunDate.txt";
         static CalendarWdw _calendarWdw = null;
         public static CalendarWdw CalendarWdw { get { return _calendarWdw; } }
 
@@ -192,7 +192,7 @@ namespace Kalender1 {
 
 
         public static bool WriteLastK1StartDate() {
-            string path = Path.Combine(Data.Global.ApplDir, LastLastK1StartDateFn);
+            string path = Path.Combine(Data.Global.ApplDir, LastK1StartDateFn);
             string text = "\n  ";
 
             text += DateTime.Now.Date.ToString("d") + "\n";
@@ -206,7 +206,7 @@ namespace Kalender1 {
             DateTime defDate = DateTime.MinValue;
             DateTime lastDate = defDate;
 
-            string path = Path.Combine(Data.Global.ApplDir, LastLastK1StartDateFn);
+            string path = Path.Combine(Data.Global.ApplDir, LastK1StartDateFn);
 
             if (File.Exists(path)) {
                 try {

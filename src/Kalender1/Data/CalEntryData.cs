@@ -543,16 +543,16 @@ namespace Kalender1.Data {
             return WriteToEntryFile();
         }
 
-        private string CreateTermin(int pDayFormNow, string pTimeInDay, bool pNoSunday) {
-            var dt = Global.Today.AddDays(pDayFormNow);
+        private string CreateTermin(int pDaysFromNow, string pTimeInDay, bool pNoSunday) {
+            var dt = Global.Today.AddDays(pDaysFromNow);
             if (pNoSunday) {
                 while (dt.DayOfWeek == DayOfWeek.Saturday || dt.DayOfWeek == DayOfWeek.Sunday) dt = dt.AddDays(1);
             }
             return pTimeInDay == string.Empty ? dt.ToString("d") : dt.ToString("d") + " " + pTimeInDay;
         }
 
-        private string CreateTermin(int pDayFormNow, string pTimeInDay, DayOfWeek pWeekDay) {
-            var dt = DateTime.Now.Date.AddDays(pDayFormNow);
+        private string CreateTermin(int pDaysFromNow, string pTimeInDay, DayOfWeek pWeekDay) {
+            var dt = DateTime.Now.Date.AddDays(pDaysFromNow);
             while (dt.DayOfWeek != pWeekDay) dt = dt.AddDays(1);
             return pTimeInDay == string.Empty ? dt.ToString("d") : dt.ToString("d") + " " + pTimeInDay;
         }

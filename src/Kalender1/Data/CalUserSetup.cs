@@ -86,9 +86,9 @@ namespace Kalender1.Data
         }
         // only some parameters given. no window size and state
         public CalUserSetup(int pStartYear, int pStartMonth, int pCntMonths, int pCntMonthsInPast, string[] pSelGroupNames, string[] pAllGroupNames,
-                     int[] pColorIdx, int[] pPeriodColorIdx, int[] pTExtmarkerColorIdx, bool[] pIsBold, bool[] pShowCollision, double[] pColumnWidths)
+                     int[] pColorIdx, int[] pPeriodColorIdx, int[] pTextmarkerColorIdx, bool[] pIsBold, bool[] pShowCollision, double[] pColumnWidths)
                      : this(pStartYear, pStartMonth, pCntMonths, pCntMonthsInPast, pSelGroupNames, pAllGroupNames,
-                             pColorIdx, pPeriodColorIdx, pTExtmarkerColorIdx, pIsBold, pShowCollision,
+                             pColorIdx, pPeriodColorIdx, pTextmarkerColorIdx, pIsBold, pShowCollision,
                              pColumnWidths,
                              -1, -1, -1, -1, WindowState.Normal) {
         }

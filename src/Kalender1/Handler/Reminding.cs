@@ -100,7 +100,7 @@ namespace Kalender1.Handler
         public static bool DoOpenCalendarAfterPopup { get; set; }
 
         public static void CheckAlarms(bool pShowEmptyMsgToo,
-                                       bool pOnlyOnceADAy)
+                                       bool pOnlyOnceADay)
         {
             _today = DateTime.Now.Date;
             _lastCheckDate = ReadLastAlarmCheckDate();
@@ -110,7 +110,7 @@ namespace Kalender1.Handler
             }
             bool LastCheckOfLastDate = _lastCheckDate < _today;
 
-            if (pOnlyOnceADAy)
+            if (pOnlyOnceADay)
             {
                 if(!LastCheckOfLastDate)
                     return;
@@ -256,9 +256,9 @@ namespace Kalender1.Handler
             try
             {
 
-                TaskScheduler.TaskScheduler taskSheduler = new TaskScheduler.TaskScheduler();
-                taskSheduler.Connect(null, null, null, null);
-                ITaskDefinition taskDefinition = taskSheduler.NewTask(0);
+                TaskScheduler.TaskScheduler taskScheduler = new TaskScheduler.TaskScheduler();
+                taskScheduler.Connect(null, null, null, null);
+                ITaskDefinition taskDefinition = taskScheduler.NewTask(0);
 
                 taskDefinition.RegistrationInfo.Author = "K1";
                 taskDefinition.RegistrationInfo.Description = TG.get("Reminding_Calendar1Reminder");
@@ -282,7 +282,7 @@ namespace Kalender1.Handler
                 execAction.Path = fi.FullName;
                 execAction.Arguments = "Autostart";
 
-                ITaskFolder taskFolder = taskSheduler.GetFolder("\\");
+                ITaskFolder taskFolder = taskScheduler.GetFolder("\\");
                 IRegisteredTask registeredTask = taskFolder.RegisterTaskDefinition(TG.get("Reminding_Calendar1Reminder"),
                                                                                    taskDefinition,
                                                                                    (int)_TASK_CREATION.TASK_CREATE_OR_UPDATE,
