@@ -45,8 +45,8 @@ namespace Kalender1.Data
         /// Being public read-write properties, HasChanged and ErrorText are written into the XML
         /// file together with the reminders.
         /// </summary>
-        bool rj; public bool HasChanged { get => rj; set => rj = value; }
-        String rk; public String ErrorText { get => rk; set => rk = value; }
+        bool _hasChanged; public bool HasChanged { get => _hasChanged; set => _hasChanged = value; }
+        String _errorText; public String ErrorText { get => _errorText; set => _errorText = value; }
 
         public bool HasError { get { return (ErrorText.Length > 0); } }
         // ======================================================================== C o n s t r u c t o r
