@@ -224,7 +224,7 @@ namespace Kalender1.Data {
             }
             _groups = _privateEntryFile.Parse(null);
             var ret = !_privateEntryFile.HasParseErrors;
-            List<Group> froubs = null;
+            List<Group> fileGroups = null;
             EntryFile ff = null;
 
             foreach (PublicGroupFileInfo fi in Global.PublicGroupFileInfos.FileInfos) {
@@ -249,8 +249,8 @@ namespace Kalender1.Data {
                     if (!fi.IsInternetFile) {
                         // -----------------------   Datei  -----------------------
                         ff = new EntryFile(fi.Path, true);
-                        froubs = ff.Parse(fi);
-                        if (froubs == null) {
+                        fileGroups = ff.Parse(fi);
+                        if (fileGroups == null) {
                             var ignore = MsgBoxes.WarningWithCheck(ff.ErrorText, "Fehler beim Laden", "Datei deaktivieren");
                             if (ignore)
                                 fi.Status = PublicGroupFileInfo.StatusE.Deaktiviert;
@@ -266,7 +266,7 @@ namespace Kalender1.Data {
 
                         if (res == Util.InternetResult.Ok) {
                             ff = new EntryFile(tfilename, true);
-                            froubs = ff.Parse(fi);
+                            fileGroups = ff.Parse(fi);
                             fi.Status = PublicGroupFileInfo.StatusE.Aktiv;
                         }
                         else {
@@ -288,11 +288,11 @@ namespace Kalender1.Data {
                         File.Delete(tfilename);
                     }
                     Global.PublicGroupFileInfos.SaveToXMLFile();
-                    if (froubs != null) {
-                        foreach (Group g in froubs) {
+                    if (fileGroups != null) {
+                        foreach (Group g in fileGroups) {
                             _groups.Add(g);
                         }
-                        froubs = null;
+                        fileGroups = null;
                     }
                 }
             }
@@ -307,13 +307,13 @@ namespace Kalender1.Data {
             var ret = false;
             if (pGroup == null || !pGroup.IsPublic) return ret;
             var fi = pGroup.PublGrFiInfo;
-            List<Group> froubs = null;
+            List<Group> fileGroups = null;
             EntryFile ff = null;
             if (!fi.IsInternetFile) {
                 //----------- File ----------------
                 ff = new EntryFile(fi.Path, true);
-                froubs = ff.Parse(fi);
-                if (froubs != null) {
+                fileGroups = ff.Parse(fi);
+                if (fileGroups != null) {
                     ret = true;
                 }
                 else {
@@ -330,7 +330,7 @@ namespace Kalender1.Data {
                 if (Util.ProxyChanged) Global.BasicSetup.StoreProxyData(Util.ProxyServer, Util.ProxyPortNr);
                 if (res == Util.InternetResult.Ok) {
                     ff = new EntryFile(tfilename, true);
-                    froubs = ff.Parse(fi);
+                    fileGroups = ff.Parse(fi);
                     fi.Status = PublicGroupFileInfo.StatusE.Aktiv;
                     ret = true;
                 }
@@ -349,8 +349,8 @@ namespace Kalender1.Data {
                 }
                 File.Delete(tfilename);
             }
-            if (froubs != null && froubs.Count > 0) {
-                pGroup.Adapt(froubs[0]);
+            if (fileGroups != null && fileGroups.Count > 0) {
+                pGroup.Adapt(fileGroups[0]);
             }
             else {
                 if (ret) MsgBoxes.Warning("Keine Einträge für Gruppe " + fi.GroupNameDisplayed + " vorhanden !");
