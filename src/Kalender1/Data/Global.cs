@@ -107,9 +107,9 @@ namespace Kalender1.Data
         string[] items = trimmedLine.Split(new char[] { '=' });
         if (items.Length == 2)
         {
-          string team_shortcut = items[0].Replace("\"", "").Trim();
-          string team_longname = items[1].Replace("\"", "").Trim();
-          _ttTeamShortCuts[team_shortcut] = team_longname;
+          string team_longname = items[0].Replace("\"", "").Trim();
+          string team_shortcut = items[1].Replace("\"", "").Trim();
+          _ttTeamShortCuts[team_longname] = team_shortcut;
           loaded++;
         }
       }
