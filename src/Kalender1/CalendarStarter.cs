@@ -247,11 +247,11 @@ namespace Kalender1 {
                 File.Copy(Path.Combine(pSourceDir, "K1_Farbeinstellungen.xml"),
                           Data.Global.ColorSetupFilePath);
 
-                string srcGtxPdst = Path.Combine(pSourceDir, "K1_OeffentlicheGruppen.xml");
-                if (File.Exists(srcGtxPdst)) File.Copy(srcGtxPdst, Data.Global.PublicGroupFileInfosFilePath);
+                string srcPublicGroupsPath = Path.Combine(pSourceDir, "K1_OeffentlicheGruppen.xml");
+                if (File.Exists(srcPublicGroupsPath)) File.Copy(srcPublicGroupsPath, Data.Global.PublicGroupFileInfosFilePath);
 
-                string srcStickerPsr = Path.Combine(pSourceDir, "K1_StickerWindow.xml");
-                if (File.Exists(srcStickerPsr)) File.Copy(srcStickerPsr, 
+                string srcStickerPath = Path.Combine(pSourceDir, "K1_StickerWindow.xml");
+                if (File.Exists(srcStickerPath)) File.Copy(srcStickerPath, 
                                                           Path.Combine(Data.Global.ApplDir, "K1_StickerWindow.xml"));
 
                 ok = true;

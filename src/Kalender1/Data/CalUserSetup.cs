@@ -259,8 +259,8 @@ namespace Kalender1.Data
             string[] selGroupNames = new string[] { "Privat", "Firma", "Familie", "Arbeitskollegen", "Urlaub" };
             string[] allGroupNames = new string[] { "Privat", "Firma", "Familie", "Arbeitskollegen", "Urlaub" };
             int[] clrIdxs = new int[] { 5, 2, 7, 11, 0 };
-            int[] pTxtIdxs = new int[] { 1, 4, 0, 0, 2 };
-            int[] pColIdxs = new int[] { 5, 5, 5, 5, 5 };
+            int[] bgClrIdxs = new int[] { 1, 4, 0, 0, 2 };
+            int[] tmClrIdxs = new int[] { 5, 5, 5, 5, 5 };
             bool[] isBolds = new bool[] { true, false, true, false, false };
             bool[] showCollisions = new bool[] { false, false, false, false, false };
 
@@ -271,8 +271,8 @@ namespace Kalender1.Data
                                     selGroupNames,
                                     allGroupNames,
                                     clrIdxs,
-                                    pTxtIdxs,
-                                    pColIdxs,
+                                    bgClrIdxs,
+                                    tmClrIdxs,
                                     isBolds,
                                     showCollisions,
                                     colWidths 

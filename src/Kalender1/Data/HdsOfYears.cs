@@ -214,14 +214,14 @@ namespace Kalender1.Data
         /// <returns>Nearest date </returns>
         private static DateTime GetNthWeekdayOfMonth(int pDay, int pMonth, int pYear) {
 
-            int nBewirkt = pDay / 10;
+            int occurrence = pDay / 10;
             int iWochentag = pDay % 10;
 
             DateTime first = new DateTime(pYear, pMonth, 1);
 
             int diff = iWochentag - (int)first.DayOfWeek;
             if (diff < 0) diff += 7;
-            DateTime calDate = first.AddDays(diff + (nBewirkt - 1) * 7);
+            DateTime calDate = first.AddDays(diff + (occurrence - 1) * 7);
             if (calDate.Month != pMonth ) calDate = calDate.AddDays(-7);
             return calDate;
         }

@@ -20,10 +20,10 @@ namespace Kalender1.Entities
    #endregion Properties
 
    //====================
-   public Country(string pName, string pShortName)
+   public Country(string pName, string pDataFileName)
      {
      Name = pName;
-     DataFileName = pShortName;
+     DataFileName = pDataFileName;
 
      StateNames = new List<string>();
      }
