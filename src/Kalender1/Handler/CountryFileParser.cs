@@ -320,28 +320,28 @@ namespace Kalender1.Handler
       }
 
       _fieldIdx = 4;
-      string datesDiT = fields[_fieldIdx].ToUpper();
-      bool isWorkFreeDate = datesDiT == "Y" || datesDiT == "J" || datesDiT == "F" || datesDiT == "f";
+      string freeStr = fields[_fieldIdx].ToUpper();
+      bool isWorkFreeDate = freeStr == "Y" || freeStr == "J" || freeStr == "F" || freeStr == "f";
 
       _fieldIdx = 5;
-      int dummy;
-      success = int.TryParse( fields[_fieldIdx], out dummy );
-      if( !success || dummy < 1 || dummy > 3 )
+      int prio;
+      success = int.TryParse( fields[_fieldIdx], out prio );
+      if( !success || prio < 1 || prio > 3 )
       {
         _errorDetail = string.Format( "{0}: Priorität muss zwischen 1 .. 3 liegen ", name );
         return null;
       }
-      HolidayPriorityEn hp = (HolidayPriorityEn)(dummy - 1);
+      HolidayPriorityEn hp = (HolidayPriorityEn)(prio - 1);
 
       _fieldIdx = 6;
-      string caption = fields[_fieldIdx];
+      string states = fields[_fieldIdx];
       for( int i = _fieldIdx+1; i < fields.Length; i++ )
       {
-        caption += " " + fields[i];
+        states += " " + fields[i];
       }
 
 
-      HolidayDescr hd = new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, caption );
+      HolidayDescr hd = new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, states );
       return hd;
     }
 

@@ -386,10 +386,10 @@ namespace Kalender1.Handler
 
                         grp.SortTermine();
 
-                        string Second = (grp.Kind == Group.Kinds.Birthday) ? grp.GroupSign + ":" : "";
+                        string groupSignPrefix = (grp.Kind == Group.Kinds.Birthday) ? grp.GroupSign + ":" : "";
 
                         sw.WriteLine(MRG + "--------------------- " +
-                                     Second + " " + grp.NamePure +
+                                     groupSignPrefix + " " + grp.NamePure +
                                      " --------------------------");
 
                         if (IsPublic)

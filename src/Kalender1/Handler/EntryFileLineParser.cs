@@ -50,7 +50,7 @@ namespace Kalender1.Handler
             Init(pFilterStr, null);
         }
 
-        public static Group ParseGroupLine(string pLine, bool IsPublic)
+        public static Group ParseGroupLine(string pLine, bool pIsPublic)
         {
             Error = string.Empty;
 
@@ -73,7 +73,7 @@ namespace Kalender1.Handler
             }
 
             if (name != string.Empty)
-                return new Group(name, Group.Kinds.Termin, IsPublic);
+                return new Group(name, Group.Kinds.Termin, pIsPublic);
 
             Error = "Group headline without group name !";
             return null;

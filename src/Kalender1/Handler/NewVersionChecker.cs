@@ -104,7 +104,7 @@ namespace Kalender1.Handler {
 			int z = 0;
 			string aktText = null;
 			string newVersText = null;
-			bool wtrOldPage = false;
+			bool rowStarted = false;
 			bool newVersion = true;
 			// Each loop pass consumes one line, header skipping included, so at most the first
 			// 1000 lines are examined.
@@ -126,13 +126,13 @@ namespace Kalender1.Handler {
 				// A row start arms the flag, so only the first cell of each row is read as its
 				// version.
 				if(line.StartsWith("<tr")) {
-					wtrOldPage = true;
+					rowStarted = true;
 					z++;
 					eof = z >= lines.Length;
 					continue;
 				}
-				if(line.StartsWith("<td") && wtrOldPage) {
-					wtrOldPage = false;
+				if(line.StartsWith("<td") && rowStarted) {
+					rowStarted = false;
 					int p = line.IndexOf('>') + 1;
 					int q = line.LastIndexOf('<');
 					int len = (q >= p ? q : line.Length) - p;	// without a closing tag, up to the line end
@@ -234,7 +234,7 @@ namespace Kalender1.Handler {
 			string newVersionCheckFs = Path.Combine(Global.ApplDir, LastNewVersionCheckFn);
 			DateTime date = DateTime.MinValue;
 			_refusedVersion = null;
-			bool noVers = false;
+			bool dateFound = false;
 			if(File.Exists(newVersionCheckFs)) {
 				try {
 					string[] lines = File.ReadAllLines(newVersionCheckFs, System.Text.Encoding.Unicode);
@@ -246,8 +246,8 @@ namespace Kalender1.Handler {
 						if(String.IsNullOrEmpty(trimmed))
 							continue;
 
-						if(!noVers) {
-							noVers = DateTime.TryParse(trimmed, out date);
+						if(!dateFound) {
+							dateFound = DateTime.TryParse(trimmed, out date);
 						} else {
 							Version.TryParse(trimmed, out _refusedVersion);
 						}

@@ -108,11 +108,11 @@ namespace Kalender1.Handler
             {
                 _lastCheckDate = _today - TimeSpan.FromDays(1);
             }
-            bool LastCheckOfLastDate = _lastCheckDate < _today;
+            bool lastCheckBeforeToday = _lastCheckDate < _today;
 
             if (pOnlyOnceADay)
             {
-                if(!LastCheckOfLastDate)
+                if(!lastCheckBeforeToday)
                     return;
             }
 
