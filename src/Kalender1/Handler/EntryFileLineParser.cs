@@ -201,7 +201,7 @@ namespace Kalender1.Handler
                 if (!string.IsNullOrEmpty(str1))
                 {
                     bool ok = Int32.TryParse(str1, out txt_marker);
-                    if (ok && (((Consts.TM)txt_marker < 0) || ((Consts.TM)txt_marker >= (Consts.TM)(Consts.TextmarkerColors.Length))))
+                    if (ok && ((txt_marker < 0) || (txt_marker >= Consts.TextmarkerColors.Length)))
                     {
                         Error = "Textmarker-Wert muss zwischen 0 und  " + (Consts.TextmarkerColors.Length - 1) + " liegen ";
                         txt_marker = (int)Consts.TM.None;
@@ -323,7 +323,7 @@ namespace Kalender1.Handler
                 if (!string.IsNullOrEmpty(str1))
                 {
                     bool ok = Int32.TryParse(str1, out txt_marker);
-                    if (ok && ((txt_marker < 0) || (txt_marker >= (int)(Consts.TextmarkerColors.Length))))
+                    if (ok && ((txt_marker < 0) || (txt_marker >= Consts.TextmarkerColors.Length)))
                     {
                         Error = "Textmarker-Wert muss zwischen 0 und  " + (Consts.TextmarkerColors.Length - 1) + " liegen ";
                         txt_marker = (int)Consts.TM.None;

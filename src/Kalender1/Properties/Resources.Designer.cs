@@ -22,7 +22,7 @@ namespace Kalender1.Properties
     {
       get
       {
-        if (object.ReferenceEquals((object)Kalender1.Properties.Resources.resourceMan, (object)null))
+        if (object.ReferenceEquals(Kalender1.Properties.Resources.resourceMan, null))
         {
           ResourceManager resourceManager = new ResourceManager("Kalender1.Properties.Resources", typeof(Kalender1.Properties.Resources).Assembly);
           Kalender1.Properties.Resources.resourceMan = resourceManager;
