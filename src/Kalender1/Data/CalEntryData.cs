@@ -232,11 +232,11 @@ namespace Kalender1.Data {
                 if (fi.Status == PublicGroupFileInfo.StatusE.Deaktiviert) {
                     continue;
                 }
-                if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly && fi.AlarmLevel == -2) {
+                if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly && fi.AlarmLevel == Reminding.LevelNever) {
                         continue;
                 }
                 
-                if (Global.RunMode == Global.RunModeEn.Window && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == -2) &&
+                if (Global.RunMode == Global.RunModeEn.Window && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == Reminding.LevelNever) &&
                        !string.IsNullOrEmpty(fi.GroupNameDisplayed) && !Global.CalUserStartSetup.SelGroupNames.Contains(fi.GroupNameDisplayed)) {
                     var gr = new Group(fi.PureName, Group.Kinds.UnKnown, true) {
                         PublGrFiInfo = fi,
@@ -361,7 +361,7 @@ namespace Kalender1.Data {
 
         public void LateLoadForAlarming() {
             foreach (Group group in _groups) {
-                if (!group.EntriesLoaded && group.PublGrFiInfo != null && group.PublGrFiInfo.AlarmLevel != -2) {
+                if (!group.EntriesLoaded && group.PublGrFiInfo != null && group.PublGrFiInfo.AlarmLevel != Reminding.LevelNever) {
                     LateEntriesLoad(group);
                 }
             }

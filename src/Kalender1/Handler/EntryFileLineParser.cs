@@ -186,11 +186,11 @@ namespace Kalender1.Handler
                 {
                     int n;
                     bool ok = Int32.TryParse(str1, out n);
-                    if (ok && n >= -2 && n <= 31)
+                    if (ok && n >= Reminding.LevelNever && n <= Reminding.MaxLevel)
                         reminder_days = n;
                     else
                     {
-                        Error = "Invalid count of days for a reminder (" + n + "). It has to be between 0 and " + 31 + ".";
+                        Error = "Invalid count of days for a reminder (" + n + "). It has to be between 0 and " + Reminding.MaxLevel + ".";
                         _controlTagParseError = true;
                         reminder_days = -1;
                     }
@@ -307,12 +307,12 @@ namespace Kalender1.Handler
                 {
                     int n;
                     bool ok = Int32.TryParse(str1, out n);
-                    if (ok && n >= -2 && n <= 31)
+                    if (ok && n >= Reminding.LevelNever && n <= Reminding.MaxLevel)
                         reminder_days = n;
                     else
                     {
                         Error = string.Format("Ungültige  Anzahl Tage für Erinnerung ({0}). Diese muss zwischen 0 und {1} liegen.",
-                                                n, 31);
+                                                n, Reminding.MaxLevel);
                         _controlTagParseError = true;
                         return null;
                     }
