@@ -232,12 +232,11 @@ namespace Kalender1.Entities {
                 DateTime today = DateTime.Now;
                 if (pSortBy == SortBy.Datum && pSortDir == SortDir.Up && pDisplayYear == today.Year) {
                     foreach (DisplayEntry de in dispEntries) {
-                        DisplayEntry deWork = de;
                         if (!nextIsMarked) {
-                            deWork.isNext = deWork.Entry.Date.Month == today.Month ?
-                                deWork.Entry.Date.Day > today.Day :
-                                deWork.Entry.Date.Month > today.Month;
-                            if (deWork.isNext ) nextIsMarked = true;
+                            de.isNext = de.Entry.Date.Month == today.Month ?
+                                de.Entry.Date.Day > today.Day :
+                                de.Entry.Date.Month > today.Month;
+                            if (de.isNext ) nextIsMarked = true;
                         }
                     }
                 }
@@ -252,13 +251,11 @@ namespace Kalender1.Entities {
         public void PadNamesToMaxName() {
             int maxLen = 0;
             foreach (Entry e in _entries) {
-                Entry eWork = e;
-                eWork.Name = eWork.Name.Trim();
-                if (eWork.Name.Length > maxLen) maxLen = eWork.Name.Length;
+                e.Name = e.Name.Trim();
+                if (e.Name.Length > maxLen) maxLen = e.Name.Length;
             }
             foreach (Entry e in _entries) {
-                Entry eWork = e;
-                eWork.PadName(maxLen);
+                e.PadName(maxLen);
             }
         }
         public void AddCommentLine(string commentLine) {

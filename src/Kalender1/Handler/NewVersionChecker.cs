@@ -238,11 +238,9 @@ namespace Kalender1.Handler {
 			if(File.Exists(newVersionCheckFs)) {
 				try {
 					string[] lines = File.ReadAllLines(newVersionCheckFs, System.Text.Encoding.Unicode);
-					string text;
 					string trimmed;
 					foreach(string line in lines) {
-						text = line;
-						trimmed = text.Trim();
+						trimmed = line.Trim();
 						if(String.IsNullOrEmpty(trimmed))
 							continue;
 

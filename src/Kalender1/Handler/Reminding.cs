@@ -305,12 +305,11 @@ namespace Kalender1.Handler
                 try
                 {
                     string[] lines = File.ReadAllLines(fullfn, Encoding.Unicode);
-                    string line, s;
+                    string s;
                     bool ok;
                     foreach (string ln in lines)
                     {
-                        line = ln;
-                        s = line.Trim();
+                        s = ln.Trim();
                         if (string.IsNullOrEmpty(s))
                             continue;
                         ok = DateTime.TryParse(s, out date);

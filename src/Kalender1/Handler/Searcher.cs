@@ -38,42 +38,39 @@ namespace Kalender1.Handler
 
             Boolean found;
             string s;
-            Entry entr;
             if (_entriesToCheck == null)
             {
                 foreach (Group g in CalendarStarter.CalEntryData.Groups)
                 {
                     foreach (Entry e in g.Entries)
                     {
-                        entr = e;
-                        s = _optionIsCaseSensitive ? entr.Name : entr.Name.ToLower();
+                        s = _optionIsCaseSensitive ? e.Name : e.Name.ToLower();
                         found = s.Contains(searchTextICase);
                         // The comment is read only after the name fails, so an entry matching in
                         // both fields is added once.
                         if (!found && _optionCommentsToo)
                         {
-                            s = _optionIsCaseSensitive ? entr.Comment : entr.Comment.ToLower();
+                            s = _optionIsCaseSensitive ? e.Comment : e.Comment.ToLower();
                             found = s.Contains(searchTextICase);
                         }
                         if (found)
-                            retFoundEntries.Add(entr);
+                            retFoundEntries.Add(e);
                     }
                 }
             }
             else
                 foreach (Entry e in _entriesToCheck)
                 {
-                    entr = e;
-                    s = _optionIsCaseSensitive ? entr.Name : entr.Name.ToLower();
+                    s = _optionIsCaseSensitive ? e.Name : e.Name.ToLower();
                     found = s.Contains(searchTextICase);
                     // Same test as in the group scan above, applied to the caller's list.
                     if (!found && _optionCommentsToo)
                     {
-                        s = _optionIsCaseSensitive ? entr.Comment : entr.Comment.ToLower();
+                        s = _optionIsCaseSensitive ? e.Comment : e.Comment.ToLower();
                         found = s.Contains(searchTextICase);
                     }
                     if (found) 
-                        retFoundEntries.Add(entr);
+                        retFoundEntries.Add(e);
                 }
             return retFoundEntries;
         }
