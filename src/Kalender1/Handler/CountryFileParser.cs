@@ -341,8 +341,7 @@ namespace Kalender1.Handler
       }
 
 
-      HolidayDescr hd = new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, states );
-      return hd;
+      return new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, states );
     }
 
     private static string _filePath = null;

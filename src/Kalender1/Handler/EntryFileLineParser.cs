@@ -498,8 +498,7 @@ namespace Kalender1.Handler
                     sb.Replace(sc_list.Key, sc_list.Value);
             }
 
-            Entry entry = new Entry(pGroup, startDT, endDT, sb.ToString().Trim(), string.Empty);
-            return entry;
+            return new Entry(pGroup, startDT, endDT, sb.ToString().Trim(), string.Empty);
         }
 
         private static bool IsBirthDateWord(string word)
