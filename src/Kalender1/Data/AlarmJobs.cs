@@ -228,10 +228,6 @@ namespace Kalender1.Data
             }
             finally { if (reader != null) { reader.Close(); } }
 
-            foreach (var re in ret.Reminders)
-            {
-            }
-
             return ret;
         }
 
