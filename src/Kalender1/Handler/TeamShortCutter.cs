@@ -22,21 +22,20 @@ namespace Kalender1.Handler
 
     public static bool Prepare() {
       _errorSb = new StringBuilder();
-      string str = Path.GetTempFileName();
-      string fn = Consts.TT_TeamShortcutsUrl;
-      Util.InternetResult ir = Util.DownLoadFilePlus(Consts.TT_TeamShortcutsUrl, str);
+      string tempFn = Path.GetTempFileName();
+      Util.InternetResult ir = Util.DownLoadFilePlus(Consts.TT_TeamShortcutsUrl, tempFn);
 
       if (ir != Util.InternetResult.Ok) {
         _errorSb.AppendLine(Util.ErrorText);
-        File.Delete(str);
+        File.Delete(tempFn);
         return false;
       }
-      System.Text.Encoding enc = Util.GetEncoding(str);
+      System.Text.Encoding enc = Util.GetEncoding(tempFn);
 
       if (enc == null) return false;
 
-      string[] ss = File.ReadAllLines(str, enc);
-      File.Delete(str);
+      string[] ss = File.ReadAllLines(tempFn, enc);
+      File.Delete(tempFn);
       
       string[] ms;
       char tsrChar = '=';
