@@ -29,7 +29,7 @@ namespace Kalender1.Entities
       IsEnabled = false;
       FilePath = null;
       SizeFactor = 0;
-      MarginHor = MarginHor = 0;
+      MarginHor = MarginVer = 0;
       } //------------
 
     //========================
