@@ -13,7 +13,7 @@ namespace Kalender1 {
     public class CalendarStarter {
 
         public enum Result { Ok, Warning, Error, Expired, Undef };
-        const string LastLastK1StartDateFn = "K1_LastRunDate.txt";
+        const string LastK1StartDateFn = "K1_LastRunDate.txt";
         static CalendarWdw _calendarWdw = null;
         public static CalendarWdw CalendarWdw { get { return _calendarWdw; } }
 
@@ -192,7 +192,7 @@ namespace Kalender1 {
 
 
         public static bool WriteLastK1StartDate() {
-            string path = Path.Combine(Data.Global.ApplDir, LastLastK1StartDateFn);
+            string path = Path.Combine(Data.Global.ApplDir, LastK1StartDateFn);
             string text = "\n  ";
 
             text += DateTime.Now.Date.ToString("d") + "\n";
@@ -206,7 +206,7 @@ namespace Kalender1 {
             DateTime defDate = DateTime.MinValue;
             DateTime lastDate = defDate;
 
-            string path = Path.Combine(Data.Global.ApplDir, LastLastK1StartDateFn);
+            string path = Path.Combine(Data.Global.ApplDir, LastK1StartDateFn);
 
             if (File.Exists(path)) {
                 try {
@@ -247,11 +247,11 @@ namespace Kalender1 {
                 File.Copy(Path.Combine(pSourceDir, "K1_Farbeinstellungen.xml"),
                           Data.Global.ColorSetupFilePath);
 
-                string srcGtxPdst = Path.Combine(pSourceDir, "K1_OeffentlicheGruppen.xml");
-                if (File.Exists(srcGtxPdst)) File.Copy(srcGtxPdst, Data.Global.PublicGroupFileInfosFilePath);
+                string srcPublicGroupsPath = Path.Combine(pSourceDir, "K1_OeffentlicheGruppen.xml");
+                if (File.Exists(srcPublicGroupsPath)) File.Copy(srcPublicGroupsPath, Data.Global.PublicGroupFileInfosFilePath);
 
-                string srcStickerPsr = Path.Combine(pSourceDir, "K1_StickerWindow.xml");
-                if (File.Exists(srcStickerPsr)) File.Copy(srcStickerPsr, 
+                string srcStickerPath = Path.Combine(pSourceDir, "K1_StickerWindow.xml");
+                if (File.Exists(srcStickerPath)) File.Copy(srcStickerPath, 
                                                           Path.Combine(Data.Global.ApplDir, "K1_StickerWindow.xml"));
 
                 ok = true;

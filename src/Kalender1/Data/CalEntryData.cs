@@ -25,7 +25,7 @@ namespace Kalender1.Data {
         private static StringBuilder _parseErrors;
         private char[] SplitChars = new char[3] { ' ', ',', '\t' };
 
-        private bool _dataChenged;
+        private bool _dataChanged;
         private DateTime _lastReadDt;
 
         #endregion
@@ -44,7 +44,7 @@ namespace Kalender1.Data {
 
         public Group LastGroup { get { return Count > 0 ? _groups[Count - 1] : null; } }
 
-        public bool DataChanged { get { return _dataChenged; } set { _dataChenged = value; } }
+        public bool DataChanged { get { return _dataChanged; } set { _dataChanged = value; } }
 
         public string ParseErrorText { get { return _parseErrors.ToString(); } }
 
@@ -93,7 +93,7 @@ namespace Kalender1.Data {
 
             pEntry.Group.AddEntry(pEntry);
             if (!pEntry.Group.IsDiskGroup) {
-                _dataChenged = true;
+                _dataChanged = true;
             }
             else {
                 pEntry.Group.WriteToFile();
@@ -107,7 +107,7 @@ namespace Kalender1.Data {
             if (lGroup != null) {
                 lGroup.RemoveEntryPlus(pEntry);
                 if (!lGroup.IsPublic) {
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
                 else {
                     lGroup.WriteToFile();
@@ -119,12 +119,12 @@ namespace Kalender1.Data {
         }
 
         //Replace
-        public void RepalceEntry(Entry pOldEntry, Entry pNewEntry) {
+        public void ReplaceEntry(Entry pOldEntry, Entry pNewEntry) {
             if (pOldEntry.Group == pNewEntry.Group) {
                 var nGroup = pNewEntry.Group;
                 pOldEntry.Group.ReplaceEntry(pOldEntry, pNewEntry);
                 if (!pOldEntry.Group.IsPublic) {
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
                 else {
                     nGroup.WriteToFile();
@@ -135,7 +135,7 @@ namespace Kalender1.Data {
                 pOldEntry.Group.RemoveEntry(pOldEntry);
                 if (pOldEntry.Group.IsDiskGroup) pOldEntry.Group.WriteToFile();
                 if (pNewEntry.Group.IsDiskGroup) pNewEntry.Group.WriteToFile();
-                if (!pOldEntry.Group.IsDiskGroup || !pNewEntry.Group.IsDiskGroup) _dataChenged = true;
+                if (!pOldEntry.Group.IsDiskGroup || !pNewEntry.Group.IsDiskGroup) _dataChanged = true;
             }
         }
 
@@ -162,7 +162,7 @@ namespace Kalender1.Data {
             foreach (var e in _groups[pGroupidx].Entries)
                 if (e == pEntry) {
                     e.Deaktivated = true;
-                    _dataChenged = true;
+                    _dataChanged = true;
                 }
         }
 
@@ -170,7 +170,7 @@ namespace Kalender1.Data {
         public void InsertGroup(int idx, Group group) {
             if (idx >= 0 && idx <= _groups.Count) {
                 _groups.Insert(idx, group);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
@@ -187,7 +187,7 @@ namespace Kalender1.Data {
         public void DeleteGroup(int idx) {
             if (idx >= 0 && idx < _groups.Count) {
                 _groups.Remove(_groups[idx]);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
@@ -195,14 +195,14 @@ namespace Kalender1.Data {
         public void RenameGroup(int pidx, string pNewName) {
             if (pidx >= 0 && pidx < _groups.Count) {
                 _groups[pidx].Rename(pNewName);
-                _dataChenged = true;
+                _dataChanged = true;
             }
         }
 
         //Clear
         public void Clear() {
             _groups.Clear();
-            _dataChenged = true;
+            _dataChanged = true;
         }
 
         #endregion
@@ -214,9 +214,9 @@ namespace Kalender1.Data {
             _errorSB.Clear(); //cleared hier und nicht bei Dumm-Rund !
             //Wenn publ. Dateien eingelesen werden, werden im gegensatz zu den privaten Dateien die Entrydaten 
             //aus der Datei i.d. Liste groubs eingehängt. Dann muss die Liste am Ende null gesetzt werden ! sonst landet man auf lange Sicht im Chaos
-            if (_dataChenged) {
+            if (_dataChanged) {
                 if (!WriteToEntryFile()) { // nicht neu einlesen, sonst wären die ungespeicherten Änderungen verloren
-                    _dataChenged = true;
+                    _dataChanged = true;
                     _errorSB.Append(_privateEntryFile.ErrorText);
                     return ERROR;
                 }
@@ -224,7 +224,7 @@ namespace Kalender1.Data {
             }
             _groups = _privateEntryFile.Parse(null);
             var ret = !_privateEntryFile.HasParseErrors;
-            List<Group> froubs = null;
+            List<Group> fileGroups = null;
             EntryFile ff = null;
 
             foreach (PublicGroupFileInfo fi in Global.PublicGroupFileInfos.FileInfos) {
@@ -232,11 +232,11 @@ namespace Kalender1.Data {
                 if (fi.Status == PublicGroupFileInfo.StatusE.Deaktiviert) {
                     continue;
                 }
-                if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly && fi.AlarmLevel == -2) {
+                if (Global.RunMode == Global.RunModeEn.ReminderCheckOnly && fi.AlarmLevel == Reminding.LevelNever) {
                         continue;
                 }
                 
-                if (Global.RunMode == Global.RunModeEn.Window && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == -2) &&
+                if (Global.RunMode == Global.RunModeEn.Window && fi.IsInternetFile && (!Global.CalendarOptions.AtProgramStart_DoRemind || fi.AlarmLevel == Reminding.LevelNever) &&
                        !string.IsNullOrEmpty(fi.GroupNameDisplayed) && !Global.CalUserStartSetup.SelGroupNames.Contains(fi.GroupNameDisplayed)) {
                     var gr = new Group(fi.PureName, Group.Kinds.UnKnown, true) {
                         PublGrFiInfo = fi,
@@ -249,8 +249,8 @@ namespace Kalender1.Data {
                     if (!fi.IsInternetFile) {
                         // -----------------------   Datei  -----------------------
                         ff = new EntryFile(fi.Path, true);
-                        froubs = ff.Parse(fi);
-                        if (froubs == null) {
+                        fileGroups = ff.Parse(fi);
+                        if (fileGroups == null) {
                             var ignore = MsgBoxes.WarningWithCheck(ff.ErrorText, "Fehler beim Laden", "Datei deaktivieren");
                             if (ignore)
                                 fi.Status = PublicGroupFileInfo.StatusE.Deaktiviert;
@@ -266,7 +266,7 @@ namespace Kalender1.Data {
 
                         if (res == Util.InternetResult.Ok) {
                             ff = new EntryFile(tfilename, true);
-                            froubs = ff.Parse(fi);
+                            fileGroups = ff.Parse(fi);
                             fi.Status = PublicGroupFileInfo.StatusE.Aktiv;
                         }
                         else {
@@ -288,18 +288,18 @@ namespace Kalender1.Data {
                         File.Delete(tfilename);
                     }
                     Global.PublicGroupFileInfos.SaveToXMLFile();
-                    if (froubs != null) {
-                        foreach (Group g in froubs) {
+                    if (fileGroups != null) {
+                        foreach (Group g in fileGroups) {
                             _groups.Add(g);
                         }
-                        froubs = null;
+                        fileGroups = null;
                     }
                 }
             }
             if (Global.BasicSetup.OL_LoadAtProgramStart) {
                LoadOutlookEntries();
             }
-            _dataChenged = false;
+            _dataChanged = false;
             return ret;
         }
 
@@ -307,13 +307,13 @@ namespace Kalender1.Data {
             var ret = false;
             if (pGroup == null || !pGroup.IsPublic) return ret;
             var fi = pGroup.PublGrFiInfo;
-            List<Group> froubs = null;
+            List<Group> fileGroups = null;
             EntryFile ff = null;
             if (!fi.IsInternetFile) {
                 //----------- File ----------------
                 ff = new EntryFile(fi.Path, true);
-                froubs = ff.Parse(fi);
-                if (froubs != null) {
+                fileGroups = ff.Parse(fi);
+                if (fileGroups != null) {
                     ret = true;
                 }
                 else {
@@ -330,7 +330,7 @@ namespace Kalender1.Data {
                 if (Util.ProxyChanged) Global.BasicSetup.StoreProxyData(Util.ProxyServer, Util.ProxyPortNr);
                 if (res == Util.InternetResult.Ok) {
                     ff = new EntryFile(tfilename, true);
-                    froubs = ff.Parse(fi);
+                    fileGroups = ff.Parse(fi);
                     fi.Status = PublicGroupFileInfo.StatusE.Aktiv;
                     ret = true;
                 }
@@ -349,8 +349,8 @@ namespace Kalender1.Data {
                 }
                 File.Delete(tfilename);
             }
-            if (froubs != null && froubs.Count > 0) {
-                pGroup.Adapt(froubs[0]);
+            if (fileGroups != null && fileGroups.Count > 0) {
+                pGroup.Adapt(fileGroups[0]);
             }
             else {
                 if (ret) MsgBoxes.Warning("Keine Einträge für Gruppe " + fi.GroupNameDisplayed + " vorhanden !");
@@ -361,7 +361,7 @@ namespace Kalender1.Data {
 
         public void LateLoadForAlarming() {
             foreach (Group group in _groups) {
-                if (!group.EntriesLoaded && group.PublGrFiInfo != null && group.PublGrFiInfo.AlarmLevel != -2) {
+                if (!group.EntriesLoaded && group.PublGrFiInfo != null && group.PublGrFiInfo.AlarmLevel != Reminding.LevelNever) {
                     LateEntriesLoad(group);
                 }
             }
@@ -380,7 +380,7 @@ namespace Kalender1.Data {
         // writeToEntryFile
         // -------------------------------------------------------------------------------
         public bool WriteToEntryFile() {
-            _dataChenged = false;
+            _dataChanged = false;
             return _privateEntryFile.WritePrivateGroups(_groups);
         }
 
@@ -543,16 +543,16 @@ namespace Kalender1.Data {
             return WriteToEntryFile();
         }
 
-        private string CreateTermin(int pDayFormNow, string pTimeInDay, bool pNoSunday) {
-            var dt = Global.Today.AddDays(pDayFormNow);
+        private string CreateTermin(int pDaysFromNow, string pTimeInDay, bool pNoSunday) {
+            var dt = Global.Today.AddDays(pDaysFromNow);
             if (pNoSunday) {
                 while (dt.DayOfWeek == DayOfWeek.Saturday || dt.DayOfWeek == DayOfWeek.Sunday) dt = dt.AddDays(1);
             }
             return pTimeInDay == string.Empty ? dt.ToString("d") : dt.ToString("d") + " " + pTimeInDay;
         }
 
-        private string CreateTermin(int pDayFormNow, string pTimeInDay, DayOfWeek pWeekDay) {
-            var dt = DateTime.Now.Date.AddDays(pDayFormNow);
+        private string CreateTermin(int pDaysFromNow, string pTimeInDay, DayOfWeek pWeekDay) {
+            var dt = DateTime.Now.Date.AddDays(pDaysFromNow);
             while (dt.DayOfWeek != pWeekDay) dt = dt.AddDays(1);
             return pTimeInDay == string.Empty ? dt.ToString("d") : dt.ToString("d") + " " + pTimeInDay;
         }

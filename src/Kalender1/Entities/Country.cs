@@ -11,7 +11,7 @@ namespace Kalender1.Entities
 
    public string Name { get; set; }
 
-   public string Shortcut { get { return GetCountrShortcut(); } }
+   public string Shortcut { get { return GetCountryShortcut(); } }
 
    public string DataFileName { get; set; }
 
@@ -20,16 +20,16 @@ namespace Kalender1.Entities
    #endregion Properties
 
    //====================
-   public Country(string pName, string pShortName)
+   public Country(string pName, string pDataFileName)
      {
      Name = pName;
-     DataFileName = pShortName;
+     DataFileName = pDataFileName;
 
      StateNames = new List<string>();
      }
 
    //-------------
-   private string GetCountrShortcut()
+   private string GetCountryShortcut()
      {
      int lLastUnderline = DataFileName.LastIndexOf('_');
      int lLastPoint = DataFileName.LastIndexOf('.');

@@ -162,7 +162,7 @@ namespace Kalender1.Handler
     /// <summary>
     /// Gibt die Liste mit den Feiertagsbeschreibungen zurück. Beginnend mit der Zeile CountryFileParser.HOLIDAY_DESCR_TAG
     /// </summary>
-    public static List<HolidayDescr> GetHolidyDescriptions()
+    public static List<HolidayDescr> GetHolidayDescriptions()
     {
       if( CountryFileParser.IsReady )
       {
@@ -202,7 +202,7 @@ namespace Kalender1.Handler
           }
           else if( !lt.StartsWith( "#" ) )
           {
-            HolidayDescr hd = ParseHolidDescr( lt );
+            HolidayDescr hd = ParseHolidayDescr( lt );
             if (hd != null)
             {
               hdList.Add( hd );
@@ -271,7 +271,7 @@ namespace Kalender1.Handler
     /// von _errorDetail und _fieldIdx kann der Fehler genauer beschrieben werden.
     /// </summary>
     /// <returns>Null im Fehlerfall. Werte korrekt angegeben: HolidayDescr-Klasse mit Werten gefüllt</returns>
-    private static HolidayDescr ParseHolidDescr( string pL )
+    private static HolidayDescr ParseHolidayDescr( string pL )
     {
       _errorDetail = string.Empty;
 
@@ -320,29 +320,28 @@ namespace Kalender1.Handler
       }
 
       _fieldIdx = 4;
-      string datesDiT = fields[_fieldIdx].ToUpper();
-      bool isWorkFreeDate = datesDiT == "Y" || datesDiT == "J" || datesDiT == "F" || datesDiT == "f";
+      string freeStr = fields[_fieldIdx].ToUpper();
+      bool isWorkFreeDate = freeStr == "Y" || freeStr == "J" || freeStr == "F" || freeStr == "f";
 
       _fieldIdx = 5;
-      int dummy;
-      success = int.TryParse( fields[_fieldIdx], out dummy );
-      if( !success || dummy < 1 || dummy > 3 )
+      int prio;
+      success = int.TryParse( fields[_fieldIdx], out prio );
+      if( !success || prio < 1 || prio > 3 )
       {
         _errorDetail = string.Format( "{0}: Priorität muss zwischen 1 .. 3 liegen ", name );
         return null;
       }
-      HolidayPriorityEn hp = (HolidayPriorityEn)(dummy - 1);
+      HolidayPriorityEn hp = (HolidayPriorityEn)(prio - 1);
 
       _fieldIdx = 6;
-      string caption = fields[_fieldIdx];
+      string states = fields[_fieldIdx];
       for( int i = _fieldIdx+1; i < fields.Length; i++ )
       {
-        caption += " " + fields[i];
+        states += " " + fields[i];
       }
 
 
-      HolidayDescr hd = new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, caption );
-      return hd;
+      return new HolidayDescr( name, mo, ta, mon, isWorkFreeDate, hp, states );
     }
 
     private static string _filePath = null;

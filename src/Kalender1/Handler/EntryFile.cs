@@ -181,7 +181,7 @@ namespace Kalender1.Handler
                     Group curGroup = EntryFileLineParser.ParseGroupLine(line, IsPublic);
                     if (curGroup != null)
                     {
-                        curGroup.SetOutlockFlag(Global.BasicSetup.OL_GroupName);
+                        curGroup.SetOutlookFlag(Global.BasicSetup.OL_GroupName);
                         groupsAdded++;
                         if (IsPublic && groupsAdded > 1)
                         {
@@ -386,10 +386,10 @@ namespace Kalender1.Handler
 
                         grp.SortTermine();
 
-                        string Second = (grp.Kind == Group.Kinds.Birthday) ? grp.GroupSign + ":" : "";
+                        string groupSignPrefix = (grp.Kind == Group.Kinds.Birthday) ? grp.GroupSign + ":" : "";
 
                         sw.WriteLine(MRG + "--------------------- " +
-                                     Second + " " + grp.NamePure +
+                                     groupSignPrefix + " " + grp.NamePure +
                                      " --------------------------");
 
                         if (IsPublic)

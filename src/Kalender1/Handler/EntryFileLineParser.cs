@@ -22,7 +22,7 @@ namespace Kalender1.Handler
         public const string Link_MyTischtennis_Tag = "#Link.mytischtennis";
         public const string CommentSeparator = "§§";
 
-        public const int MaxPlausisbleAge = 1000;
+        public const int MaxPlausibleAge = 1000;
 
         private static string[]     _filterStrs;
         private static string       _userGroupName;
@@ -50,7 +50,7 @@ namespace Kalender1.Handler
             Init(pFilterStr, null);
         }
 
-        public static Group ParseGroupLine(string pLine, bool IsPublic)
+        public static Group ParseGroupLine(string pLine, bool pIsPublic)
         {
             Error = string.Empty;
 
@@ -73,7 +73,7 @@ namespace Kalender1.Handler
             }
 
             if (name != string.Empty)
-                return new Group(name, Group.Kinds.Termin, IsPublic);
+                return new Group(name, Group.Kinds.Termin, pIsPublic);
 
             Error = "Group headline without group name !";
             return null;
@@ -186,11 +186,11 @@ namespace Kalender1.Handler
                 {
                     int n;
                     bool ok = Int32.TryParse(str1, out n);
-                    if (ok && n >= -2 && n <= 31)
+                    if (ok && n >= Reminding.LevelNever && n <= Reminding.MaxLevel)
                         reminder_days = n;
                     else
                     {
-                        Error = "Invalid count of days for a reminder (" + n + "). It has to be between 0 and " + 31 + ".";
+                        Error = "Invalid count of days for a reminder (" + n + "). It has to be between 0 and " + Reminding.MaxLevel + ".";
                         _controlTagParseError = true;
                         reminder_days = -1;
                     }
@@ -201,7 +201,7 @@ namespace Kalender1.Handler
                 if (!string.IsNullOrEmpty(str1))
                 {
                     bool ok = Int32.TryParse(str1, out txt_marker);
-                    if (ok && (((Consts.TM)txt_marker < 0) || ((Consts.TM)txt_marker >= (Consts.TM)(Consts.TextmarkerColors.Length))))
+                    if (ok && ((txt_marker < 0) || (txt_marker >= Consts.TextmarkerColors.Length)))
                     {
                         Error = "Textmarker-Wert muss zwischen 0 und  " + (Consts.TextmarkerColors.Length - 1) + " liegen ";
                         txt_marker = (int)Consts.TM.None;
@@ -244,7 +244,7 @@ namespace Kalender1.Handler
                         
                         if (int.TryParse(tok1, out age))
                         {
-                            if (age >= 0 && age <= MaxPlausisbleAge)
+                            if (age >= 0 && age <= MaxPlausibleAge)
                             {
                                 ageok = true;
                                 birthday = birthday.AddYears(-age);
@@ -307,12 +307,12 @@ namespace Kalender1.Handler
                 {
                     int n;
                     bool ok = Int32.TryParse(str1, out n);
-                    if (ok && n >= -2 && n <= 31)
+                    if (ok && n >= Reminding.LevelNever && n <= Reminding.MaxLevel)
                         reminder_days = n;
                     else
                     {
                         Error = string.Format("Ungültige  Anzahl Tage für Erinnerung ({0}). Diese muss zwischen 0 und {1} liegen.",
-                                                n, 31);
+                                                n, Reminding.MaxLevel);
                         _controlTagParseError = true;
                         return null;
                     }
@@ -323,7 +323,7 @@ namespace Kalender1.Handler
                 if (!string.IsNullOrEmpty(str1))
                 {
                     bool ok = Int32.TryParse(str1, out txt_marker);
-                    if (ok && ((txt_marker < 0) || (txt_marker >= (int)(Consts.TextmarkerColors.Length))))
+                    if (ok && ((txt_marker < 0) || (txt_marker >= Consts.TextmarkerColors.Length)))
                     {
                         Error = "Textmarker-Wert muss zwischen 0 und  " + (Consts.TextmarkerColors.Length - 1) + " liegen ";
                         txt_marker = (int)Consts.TM.None;
@@ -498,8 +498,7 @@ namespace Kalender1.Handler
                     sb.Replace(sc_list.Key, sc_list.Value);
             }
 
-            Entry entry = new Entry(pGroup, startDT, endDT, sb.ToString().Trim(), string.Empty);
-            return entry;
+            return new Entry(pGroup, startDT, endDT, sb.ToString().Trim(), string.Empty);
         }
 
         private static bool IsBirthDateWord(string word)

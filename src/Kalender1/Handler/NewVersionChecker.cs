@@ -43,7 +43,7 @@ namespace Kalender1.Handler {
 		public static Version CurrentVersion {
 			get { return _currentVersion; }
 		}
-		public static string K11VersionShowFn {
+		public static string K1VersionShowFn {
 			get { return _k1VersionTempFn; }
 		}
 		
@@ -104,7 +104,7 @@ namespace Kalender1.Handler {
 			int z = 0;
 			string aktText = null;
 			string newVersText = null;
-			bool wtrOldPage = false;
+			bool rowStarted = false;
 			bool newVersion = true;
 			// Each loop pass consumes one line, header skipping included, so at most the first
 			// 1000 lines are examined.
@@ -126,13 +126,13 @@ namespace Kalender1.Handler {
 				// A row start arms the flag, so only the first cell of each row is read as its
 				// version.
 				if(line.StartsWith("<tr")) {
-					wtrOldPage = true;
+					rowStarted = true;
 					z++;
 					eof = z >= lines.Length;
 					continue;
 				}
-				if(line.StartsWith("<td") && wtrOldPage) {
-					wtrOldPage = false;
+				if(line.StartsWith("<td") && rowStarted) {
+					rowStarted = false;
 					int p = line.IndexOf('>') + 1;
 					int q = line.LastIndexOf('<');
 					int len = (q >= p ? q : line.Length) - p;	// without a closing tag, up to the line end
@@ -234,20 +234,18 @@ namespace Kalender1.Handler {
 			string newVersionCheckFs = Path.Combine(Global.ApplDir, LastNewVersionCheckFn);
 			DateTime date = DateTime.MinValue;
 			_refusedVersion = null;
-			bool noVers = false;
+			bool dateFound = false;
 			if(File.Exists(newVersionCheckFs)) {
 				try {
 					string[] lines = File.ReadAllLines(newVersionCheckFs, System.Text.Encoding.Unicode);
-					string text;
 					string trimmed;
 					foreach(string line in lines) {
-						text = line;
-						trimmed = text.Trim();
+						trimmed = line.Trim();
 						if(String.IsNullOrEmpty(trimmed))
 							continue;
 
-						if(!noVers) {
-							noVers = DateTime.TryParse(trimmed, out date);
+						if(!dateFound) {
+							dateFound = DateTime.TryParse(trimmed, out date);
 						} else {
 							Version.TryParse(trimmed, out _refusedVersion);
 						}
@@ -275,7 +273,7 @@ namespace Kalender1.Handler {
 		/// Writes the given refused version but leaves the _refusedVersion field unchanged; DoCheck
 		/// still picks the new value up because it re-reads the file before writing.
 		/// </summary>
-		public static bool WriteRefuredVersionCheckDate(DateTime pDate, Version pRefusedVersion) {
+		public static bool WriteRefusedVersionCheckDate(DateTime pDate, Version pRefusedVersion) {
 			string newVersionCheckFs = Path.Combine(Global.ApplDir, LastNewVersionCheckFn);
 			string text = "\n  " + pDate.ToString("d") +
 			  (pRefusedVersion != null ? "\n  " + pRefusedVersion.ToString() : "") + "\n";

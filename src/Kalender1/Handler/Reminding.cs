@@ -100,7 +100,7 @@ namespace Kalender1.Handler
         public static bool DoOpenCalendarAfterPopup { get; set; }
 
         public static void CheckAlarms(bool pShowEmptyMsgToo,
-                                       bool pOnlyOnceADAy)
+                                       bool pOnlyOnceADay)
         {
             _today = DateTime.Now.Date;
             _lastCheckDate = ReadLastAlarmCheckDate();
@@ -108,11 +108,11 @@ namespace Kalender1.Handler
             {
                 _lastCheckDate = _today - TimeSpan.FromDays(1);
             }
-            bool LastCheckOfLastDate = _lastCheckDate < _today;
+            bool lastCheckBeforeToday = _lastCheckDate < _today;
 
-            if (pOnlyOnceADAy)
+            if (pOnlyOnceADay)
             {
-                if(!LastCheckOfLastDate)
+                if(!lastCheckBeforeToday)
                     return;
             }
 
@@ -209,7 +209,7 @@ namespace Kalender1.Handler
                              : Reminding.LevelNever;
         }
 
-        public static int ActualAlarmLevel_1(Entry e)
+        public static int ActualAlarmLevelInclPublic(Entry e)
         {
             int ret = Reminding.LevelNever;
             if (e != null && e.Group != null)
@@ -256,9 +256,9 @@ namespace Kalender1.Handler
             try
             {
 
-                TaskScheduler.TaskScheduler taskSheduler = new TaskScheduler.TaskScheduler();
-                taskSheduler.Connect(null, null, null, null);
-                ITaskDefinition taskDefinition = taskSheduler.NewTask(0);
+                TaskScheduler.TaskScheduler taskScheduler = new TaskScheduler.TaskScheduler();
+                taskScheduler.Connect(null, null, null, null);
+                ITaskDefinition taskDefinition = taskScheduler.NewTask(0);
 
                 taskDefinition.RegistrationInfo.Author = "K1";
                 taskDefinition.RegistrationInfo.Description = TG.get("Reminding_Calendar1Reminder");
@@ -282,7 +282,7 @@ namespace Kalender1.Handler
                 execAction.Path = fi.FullName;
                 execAction.Arguments = "Autostart";
 
-                ITaskFolder taskFolder = taskSheduler.GetFolder("\\");
+                ITaskFolder taskFolder = taskScheduler.GetFolder("\\");
                 IRegisteredTask registeredTask = taskFolder.RegisterTaskDefinition(TG.get("Reminding_Calendar1Reminder"),
                                                                                    taskDefinition,
                                                                                    (int)_TASK_CREATION.TASK_CREATE_OR_UPDATE,
@@ -305,12 +305,11 @@ namespace Kalender1.Handler
                 try
                 {
                     string[] lines = File.ReadAllLines(fullfn, Encoding.Unicode);
-                    string line, s;
+                    string s;
                     bool ok;
                     foreach (string ln in lines)
                     {
-                        line = ln;
-                        s = line.Trim();
+                        s = ln.Trim();
                         if (string.IsNullOrEmpty(s))
                             continue;
                         ok = DateTime.TryParse(s, out date);
